@@ -1,0 +1,117 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AlmeBex.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Configuracion : ContentPage
+    {
+        public Configuracion()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Reads the single settings row (ID 1), creating it first when the count is 0, so
+        /// GetItemAsync never runs against an empty table.
+        /// </summary>
+        protected async override void OnAppearing()
+        {
+            base.OnAppearing();
+            //ago una query rapida para ver si existe registro si no creo uno 
+            int c = await App.Database.GetCDAsync();
+            if (c == 0)
+            {
+                App.Database.AltasConfiguracionSql();
+            }
+            // Any failure while loading is swallowed, leaving the form blank or partly filled
+            // instead of closing the page.
+            try
+            {
+                ConfiguradionDatos TipoCde = await App.Database.GetItemAsync(1);
+                Crazon_socialEntry.Text = TipoCde.C_Razon_social;
+                nombre_comercialEntry.Text = TipoCde.C_N_Comercial;
+                domicilioEntry.Text = TipoCde.C_Domicilio;
+                localidadEntry.Text = TipoCde.C_Localidad;
+                codigo_postalEntry.Text = Convert.ToString(TipoCde.C_CP);
+                telefonoEntry.Text = TipoCde.C_Telefono;
+                AgenteEntry.Text = Convert.ToString(TipoCde.C_Agente);
+                EmpleadoEntry.Text = Convert.ToString(TipoCde.C_Empleado);
+                ServidorEntry.Text = TipoCde.c_servidor;
+                UsuarioEntry.Text = TipoCde.c_Usuario;
+                paswordEntry.Text = TipoCde.C_Clave;
+
+                App.GlAgente = TipoCde.C_Agente;
+                TpvAutomatico.IsToggled = TipoCde.TpvAuto;
+                App.AuTp = TipoCde.TpvAuto;
+                emailEntry.Text = TipoCde.C_Email;
+
+
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public async void GuardarConfiguracion(object sender, EventArgs e)
+        {
+
+            // An empty company name is taken to mean a row that was never filled in: the
+            // connection string is built, the row is created and the form is reloaded from it
+            // before saving.
+            if (Crazon_socialEntry.Text == null )
+            {
+                // The user name doubles as the database name, so server user and schema must share
+                // that name.
+                App.CadConexion = "Server=" + ServidorEntry.Text + ";Database=" + UsuarioEntry.Text + ";Uid=" + UsuarioEntry.Text + ";Pwd=" + paswordEntry.Text;
+                App.Database.AltasConfiguracionSql();
+                ConfiguradionDatos TipoCde = await App.Database.GetItemAsync(1);
+                Crazon_socialEntry.Text = TipoCde.C_Razon_social;
+                nombre_comercialEntry.Text = TipoCde.C_N_Comercial;
+                domicilioEntry.Text = TipoCde.C_Domicilio;
+                localidadEntry.Text = TipoCde.C_Localidad;
+                codigo_postalEntry.Text = Convert.ToString(TipoCde.C_CP);
+                telefonoEntry.Text = TipoCde.C_Telefono;
+                AgenteEntry.Text = Convert.ToString(TipoCde.C_Agente);
+                EmpleadoEntry.Text = Convert.ToString(TipoCde.C_Empleado);
+                App.GlAgente = TipoCde.C_Agente;
+                TpvAutomatico.IsToggled = TipoCde.TpvAuto;
+                App.AuTp = TipoCde.TpvAuto;
+                emailEntry.Text = TipoCde.C_Email;
+            }
+
+            // Always overwrites row ID 1. Int32.Parse throws on empty or non-numeric postcode,
+            // agent or employee text, so the save stops before any of the App values below change.
+            await App.Database.ActualizarCDAsync(new ConfiguradionDatos
+            {
+                C_Razon_social = Crazon_socialEntry.Text,
+                C_N_Comercial = nombre_comercialEntry.Text,
+                C_Cif = cifEntry.Text,
+                C_CP = Int32.Parse(codigo_postalEntry.Text),
+                C_Domicilio = domicilioEntry.Text,
+                C_Email = emailEntry.Text,
+                C_Localidad = localidadEntry.Text,
+                C_Provincia = provinciaEntry.Text,
+                C_Telefono = telefonoEntry.Text,
+                C_Agente = Int32.Parse(AgenteEntry.Text),
+                C_Empleado = Int32.Parse(EmpleadoEntry.Text),
+                c_servidor = ServidorEntry.Text,
+                c_Usuario = UsuarioEntry.Text,
+                C_Clave = paswordEntry.Text,
+                TpvAuto = TpvAutomatico.IsToggled,
+                ID = 1
+            });
+            // These globals are set only after the database write succeeds, so memory never gets
+            // ahead of what is stored.
+            App.AuTp = TpvAutomatico.IsToggled;
+            App.GlAgente = Int32.Parse(AgenteEntry.Text);
+            App.GlEmpleado = Int32.Parse(EmpleadoEntry.Text);
+            App.CadConexion = "Server=" + ServidorEntry.Text + ";Database=" + UsuarioEntry.Text + ";Uid=" + UsuarioEntry.Text + ";Pwd=" + paswordEntry.Text;
+            
+            // The pop is not awaited; the page closes without waiting for the navigation to
+            // finish.
+            Navigation.PopAsync();
+        }
+    }
+}
