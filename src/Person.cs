@@ -1,5 +1,4 @@
 using SQLite;
-using MySqlConnector;
 
 namespace AlmeBex
 {

@@ -1,4 +1,3 @@
-using AlmeBex.Persons;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -41,7 +40,7 @@ namespace AlmeBex.Views
                 // A positive result means no negative codes exist yet, so numbering starts at -1.
                 // This keeps local codes apart from positive back-office codes.
                 if (App.GlCli > 0) App.GlCli = -1;
-                await App.Database.SavePersonAsync(new Persons.Person
+                await App.Database.SavePersonAsync(new Person
                 {
 
                     Razon_social = razon_socialEntry.Text,

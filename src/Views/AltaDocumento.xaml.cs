@@ -1,5 +1,4 @@
 using System;
-using AlmeBex.Data;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -47,7 +46,7 @@ namespace AlmeBex.Views
         }
         async void Imprimir_Doc(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new verpdf());
+            Navigation.PushAsync(new ImpPdf());
         }
 
         
@@ -67,7 +66,7 @@ namespace AlmeBex.Views
             // The "0" prefix makes an empty entry parse as zero, so no till record is written, and
             // keeps "12" as 12.
             if (double.Parse("0" + Importe.Text) != 0) {
-                await App.Database.SaveCajaAsync(new Caja()
+                await App.Database.SaveCajaAsync(new AlmeBex.Caja()
                 {
                     Fecha = DateTime.Now,
                     IDDocumento = App.GlDoc,
@@ -96,7 +95,7 @@ namespace AlmeBex.Views
             CobDoc.IsVisible = false;
             if (double.Parse("0" + Importe.Text) != 0)
             {
-                await App.Database.SaveCajaAsync(new Caja()
+                await App.Database.SaveCajaAsync(new AlmeBex.Caja()
                 {
                     Fecha = DateTime.Now,
                     IDDocumento = App.GlDoc,
@@ -168,7 +167,7 @@ namespace AlmeBex.Views
                 // from it.
                 App.PagadoAlb +=Imported;
                 pendientecobro.Text = Convert.ToString(App.TotalAlb - App.PagadoAlb);
-                await App.Database.SaveCajaAsync(new Caja()
+                await App.Database.SaveCajaAsync(new AlmeBex.Caja()
                 {
                     Fecha = DateTime.Now,
                     IDDocumento = App.GlDoc,

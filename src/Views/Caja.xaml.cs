@@ -16,6 +16,7 @@ namespace AlmeBex.Views
         public Caja()
         {
             InitializeComponent();
+            listView.ItemTemplate = CrearPlantillaMovimientos();
         }
         protected override async void OnAppearing()
         {
@@ -273,7 +274,7 @@ namespace AlmeBex.Views
             {
                 f00001.Text = "0";
             }
-            calculo();
+            CalcularEfectivo();
         }
         async void calculo()
         {

@@ -1,4 +1,3 @@
-using AlmeBex.Clases;
 using AlmeBex.Models;
 using System;
 using System.Globalization;

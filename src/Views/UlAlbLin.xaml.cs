@@ -1,5 +1,4 @@
 using System;
-using MySqlConnector;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,0 +1,28 @@
+// Stand-in for Xam.Plugin.Media (the package is not served): the phone's camera. A "photo" is the
+// picture file named by the setting PHONE_CAMERA; with none set the capture is cancelled (null).
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Plugin.Media.Abstractions;
+
+namespace Plugin.Media
+{
+    public static class CrossMedia
+    {
+        public static IMedia Current { get; } = new Camara();
+
+        class Camara : IMedia
+        {
+            public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+            {
+                var origen = Environment.GetEnvironmentVariable("PHONE_CAMERA");
+                if (string.IsNullOrEmpty(origen))
+                    return Task.FromResult<MediaFile>(null);
+                var carpeta = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures, Environment.SpecialFolderOption.Create);
+                var destino = Path.Combine(carpeta, options.Name);
+                File.Copy(origen, destino, true);
+                return Task.FromResult(new MediaFile(destino));
+            }
+        }
+    }
+}
