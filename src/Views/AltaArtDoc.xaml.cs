@@ -231,6 +231,7 @@ namespace AlmeBex.Views
                 Cantidad = double.Parse(cantidadEntry.Text),
                 Precio = double.Parse(precio1Entry.Text),
                 Descripcion = descripcionEntry.Text + lotes,
+                Descuento = double.Parse(Dtoentry.Text),
                 rec = recsa,
                 iva = ivass
             });

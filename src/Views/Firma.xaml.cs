@@ -50,10 +50,10 @@ namespace AlmeBex.Views
             using (var stream = File.OpenWrite(filePath))
                 await image.CopyToAsync(stream);
 
-            // Firma is popped before ImpPdf is pushed, so going back from ImpPdf skips the
-            // signature page.
-            await Navigation.PopAsync();
+            // ImpPdf is pushed before Firma is removed, since a page already popped can push
+            // nothing; going back from ImpPdf skips the signature page.
             await Navigation.PushAsync(new ImpPdf());
+            Navigation.RemovePage(this);
         }
     }
 }

@@ -45,6 +45,7 @@ namespace AlmeBex.Views
             App.GlCli = int.Parse(item.ID.ToString());
 
             App.GlCliente = item.Razon_social + item.Localidad;
+            App.TotalAlb = 0; App.PagadoAlb = 0;
 
             // Uses the document number computed in OnAppearing.
             int Do = App.GlDoc;

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using AlmeBex;
 using SignaturePad.Forms;
 using Xamarin.Forms;
@@ -22,6 +23,7 @@ namespace Phone
         readonly TextWriter salida;
         readonly HiloUI hilo = new HiloUI();
         readonly List<object> dialogos = new List<object>();
+        readonly HashSet<NavigationPage> navegaciones = new HashSet<NavigationPage>();
         Application app;
         Page frente;
 
@@ -115,14 +117,14 @@ namespace Phone
                 return "Hay un aviso abierto";
             var hoja = frente;
             foreach (var item in hoja.ToolbarItems)
-                if (item.Text == texto || Nombres(hoja).TryGetValue(item, out var n) && n == texto)
+                if (item.Text?.Trim() == texto || Nombres(hoja).TryGetValue(item, out var n) && n == texto)
                 {
                     if (!item.IsEnabled)
                         return texto + " está desactivado";
                     ((IMenuItemController)item).Activate();
                     return null;
                 }
-            var boton = Vistas(hoja).OfType<Button>().FirstOrDefault(b => b.Text == texto || Nombre(b) == texto);
+            var boton = Vistas(hoja).OfType<Button>().FirstOrDefault(b => b.Text?.Trim() == texto || Nombre(b) == texto);
             if (boton != null)
             {
                 if (!boton.IsEnabled)
@@ -237,12 +239,27 @@ namespace Phone
             if (nueva == frente)
                 return;
             for (Element e = nueva; e != null; e = e.Parent)
+            {
                 if (e is VisualElement v && !v.IsPlatformEnabled())
                     plataforma.SetValue(v, true);
+                if (e is NavigationPage n && navegaciones.Add(n))
+                {
+                    ((INavigationPageController)n).PushRequested += (s, a) => a.Task = Animacion();
+                    ((INavigationPageController)n).PopRequested += (s, a) => a.Task = Animacion();
+                }
+            }
             var anterior = frente;
             frente = nueva;
             anterior?.SendDisappearing();
             nueva.SendAppearing();
+        }
+
+        /// <summary>A push or pop ends as on the phone, once the code that asked for it has run.</summary>
+        Task<bool> Animacion()
+        {
+            var fin = new TaskCompletionSource<bool>();
+            hilo.Post(_ => fin.SetResult(true), null);
+            return fin.Task;
         }
 
         /// <summary>Runs the UI thread until the app is idle: nothing queued and no handler under way, or one waiting for an answer.</summary>
