@@ -29,6 +29,7 @@ namespace AlmeBex
             _database.CreateTableAsync<Caja>().Wait();
             _database.CreateTableAsync<FotoArticulos>().Wait();
             _database.CreateTableAsync<DocCobEsc>().Wait();
+            _database.CreateTableAsync<Trafico>().Wait();
         }
 
         public double  sqlCajaDouble(string sqli)
@@ -363,6 +364,16 @@ namespace AlmeBex
             return _database.InsertAsync(configuradionDatos);
         }
 
+        public Task<Trafico> GetUltTraficoAsync()
+        {
+            return _database.Table<Trafico>().OrderByDescending(p => p.ID).FirstOrDefaultAsync();
+        }
+
+        public Task<int> SaveTraficoAsync(Trafico trafico)
+        {
+            return _database.InsertAsync(trafico);
+        }
+
         public Task<int> SaveIvaAsync(Iva iva)
         {
 
@@ -406,12 +417,13 @@ namespace AlmeBex
                             {
                                 App.GlCli = App.GlCli + 1;
                                 // Every configuration row uses ID 1, so GetItemAsync(1) finds it.
-                                // The insert is not awaited.
+                                // The insert is waited for: the settings page reads the row next.
                                 SaveCDAsync(new ConfiguradionDatos()
                                 {
 
                                     ID = 1,
                                     C_Razon_social = reader.GetString(0),
+                                    C_N_Comercial = reader.GetString(1),
                                     C_Domicilio = reader.GetString(2),
                                     C_CP = int.Parse(reader.GetString(3)),
                                     C_Localidad = reader.GetString(4),
@@ -419,7 +431,7 @@ namespace AlmeBex
                                     C_Telefono = reader.GetString(6),
                                     C_Email = reader.GetString(7),
                                     C_Cif = reader.GetString(8),
-                                }); ;
+                                }).Wait();
 
                             }
                         }

@@ -34,6 +34,8 @@ namespace AlmeBex.Views
                 nombre_comercialEntry.Text = TipoCde.C_N_Comercial;
                 domicilioEntry.Text = TipoCde.C_Domicilio;
                 localidadEntry.Text = TipoCde.C_Localidad;
+                provinciaEntry.Text = TipoCde.C_Provincia;
+                cifEntry.Text = TipoCde.C_Cif;
                 codigo_postalEntry.Text = Convert.ToString(TipoCde.C_CP);
                 telefonoEntry.Text = TipoCde.C_Telefono;
                 AgenteEntry.Text = Convert.ToString(TipoCde.C_Agente);
@@ -71,6 +73,8 @@ namespace AlmeBex.Views
                 nombre_comercialEntry.Text = TipoCde.C_N_Comercial;
                 domicilioEntry.Text = TipoCde.C_Domicilio;
                 localidadEntry.Text = TipoCde.C_Localidad;
+                provinciaEntry.Text = TipoCde.C_Provincia;
+                cifEntry.Text = TipoCde.C_Cif;
                 codigo_postalEntry.Text = Convert.ToString(TipoCde.C_CP);
                 telefonoEntry.Text = TipoCde.C_Telefono;
                 AgenteEntry.Text = Convert.ToString(TipoCde.C_Agente);

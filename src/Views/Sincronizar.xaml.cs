@@ -90,6 +90,8 @@ namespace AlmeBex.Views
 
         void SinCli5(System.Object sender, System.EventArgs e)
         {
+            SinCli1(sender, e);
+            SinCli3(sender, e);
         }
     }
 }

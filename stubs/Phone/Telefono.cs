@@ -342,6 +342,14 @@ namespace Phone
                 case ListView lista:
                     Filas(lista, nombre, sb);
                     return;
+                case StackLayout fila when fila.Orientation == StackOrientation.Horizontal:
+                    var partes = new StringBuilder();
+                    foreach (var hijo in fila.Children)
+                        Escribir(hijo, partes, nombres);
+                    var linea = string.Join("  ", partes.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+                    if (linea.Length > 0)
+                        sb.AppendLine(linea);
+                    return;
             }
             foreach (var hijo in ((IElementController)elemento).LogicalChildren)
                 Escribir(hijo, sb, nombres);
