@@ -101,3 +101,12 @@ CREATE TABLE IF NOT EXISTS CAJA (
     iddocumento INT,
     numdoc VARCHAR(20)
 );
+
+-- The office's company data and VAT types, which Configuracion imports on its first save; loaded
+-- only into empty tables, so running server/start again changes nothing.
+INSERT INTO CONFIGURACION (r_s, n_c, domicilio, c_p, localidad, provincia, telefono, email, cif)
+    SELECT 'Mi Empresa SL', 'Mi Empresa', 'Calle Mayor 1', 28001, 'Madrid', 'Madrid', '910000000', 'oficina@miempresa.es', 'B00000000'
+    FROM DUAL WHERE NOT EXISTS (SELECT * FROM CONFIGURACION);
+INSERT INTO IVA (t_iva, iva, rec)
+    SELECT * FROM (SELECT 1, 21, 5.2 UNION ALL SELECT 2, 10, 1.4 UNION ALL SELECT 3, 4, 0.5) AS tipos
+    WHERE NOT EXISTS (SELECT * FROM IVA);

@@ -7,7 +7,7 @@ namespace AlmeBex.Tests
         [Fact]
         public void ArrancaConLasSeisPestanasYAbreClientes()
         {
-            telefono.Arrancar();
+            Arrancar();
             Assert.Contains("Pestañas: <Solreza>  Albaranes  Clientes  Articulos  Sincronizar  Configuracion", Pantalla);
             var clientes = Orden("tap Clientes");
             Assert.Contains("==== Clientes ====", clientes);

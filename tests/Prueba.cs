@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -44,12 +45,26 @@ namespace AlmeBex.Tests
         public void Dispose()
         {
             Console.SetOut(consola);
+            File.WriteAllText("/tmp/dbg-" + GetType().Name + ".txt", Pantalla);
             SynchronizationContext.SetSynchronizationContext(previo);
+        }
+
+        /// <summary>The phone starts in the users' language, as LANG gives it to the start program.</summary>
+        protected void Arrancar()
+        {
+            Idioma();
+            telefono.Arrancar();
+        }
+
+        static void Idioma()
+        {
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("es-ES");
         }
 
         /// <summary>Runs the commands, one a line, and returns the last screen.</summary>
         protected string Orden(params string[] ordenes)
         {
+            Idioma();
             string ultima = "";
             foreach (var orden in ordenes)
                 ultima = telefono.Orden(orden);
@@ -95,7 +110,7 @@ namespace AlmeBex.Tests
         {
             Servidor("INSERT INTO CONFIGURACION (r_s,n_c,domicilio,c_p,localidad,provincia,telefono,email,cif) VALUES ('Distribuciones Sol SL','Solreza','Calle Mayor 1',28001,'Madrid','Madrid','910000000','oficina@solreza.es','B12345678')");
             Servidor("INSERT INTO IVA (t_iva,iva,rec) VALUES (1,21,5.2),(2,10,1.4),(3,4,0.5)");
-            telefono.Arrancar();
+            Arrancar();
             Orden("tap Configuracion", "type ServidorEntry 127.0.0.1", "type UsuarioEntry almebex", "type paswordEntry almebex", "tap Guardar",
                 "type AgenteEntry " + agente, "type EmpleadoEntry 3");
             if (tpv)

@@ -31,7 +31,7 @@ namespace AlmeBex.Tests
         [Fact]
         public void SinAgenteSincronizarAvisa()
         {
-            telefono.Arrancar();
+            Arrancar();
             Assert.Contains("** Aviso: Configuracion: Agente no indicado  [ACEPTAR]", Orden("tap Sincronizar"));
         }
 

@@ -164,10 +164,10 @@ namespace Phone
             var dialogo = dialogos[0];
             if (dialogo is AlertArguments alerta)
             {
-                if (boton != alerta.Accept && boton != alerta.Cancel)
+                if (boton != alerta.Accept?.Trim() && boton != alerta.Cancel?.Trim())
                     return "El aviso no tiene el botón " + boton;
                 dialogos.RemoveAt(0);
-                alerta.SetResult(boton == alerta.Accept);
+                alerta.SetResult(boton == alerta.Accept?.Trim());
             }
             else
             {

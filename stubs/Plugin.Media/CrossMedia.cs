@@ -13,15 +13,17 @@ namespace Plugin.Media
 
         class Camara : IMedia
         {
-            public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+            public async Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
             {
+                // The camera's screen comes up after the caller's code has run, as on the phone.
+                await Task.Yield();
                 var origen = Environment.GetEnvironmentVariable("PHONE_CAMERA");
                 if (string.IsNullOrEmpty(origen))
-                    return Task.FromResult<MediaFile>(null);
+                    return null;
                 var carpeta = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures, Environment.SpecialFolderOption.Create);
                 var destino = Path.Combine(carpeta, options.Name);
                 File.Copy(origen, destino, true);
-                return Task.FromResult(new MediaFile(destino));
+                return new MediaFile(destino);
             }
         }
     }
