@@ -1,5 +1,6 @@
 // Stand-in for Forms9Patch's ToPdfService (the package is not served): there is no web engine to
-// print from, so the text of the WebView's HTML is written into a real PDF file with PdfPig.
+// print from, so the text of the WebView's HTML is written into a real PDF file with PdfPig, in
+// Debian's DejaVu Sans (fonts-dejavu-core), which has the text's accents and the euro sign.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,7 +8,6 @@ using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using UglyToad.PdfPig.Content;
-using UglyToad.PdfPig.Fonts.Standard14Fonts;
 using UglyToad.PdfPig.Writer;
 using Xamarin.Forms;
 
@@ -59,7 +59,7 @@ namespace Forms9Patch
         static byte[] Escribir(List<string> lineas)
         {
             var builder = new PdfDocumentBuilder();
-            var fuente = builder.AddStandard14Font(Standard14Font.Helvetica);
+            var fuente = builder.AddTrueTypeFont(File.ReadAllBytes("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf"));
             PdfPageBuilder pagina = null;
             double y = 0;
             foreach (var linea in lineas)
