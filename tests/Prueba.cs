@@ -45,7 +45,6 @@ namespace AlmeBex.Tests
         public void Dispose()
         {
             Console.SetOut(consola);
-            File.WriteAllText("/tmp/dbg-" + GetType().Name + ".txt", Pantalla);
             SynchronizationContext.SetSynchronizationContext(previo);
         }
 
