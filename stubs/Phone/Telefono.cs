@@ -2,7 +2,6 @@
 // Disappearing as they come to the front or leave it, holds the open alerts and action sheets
 // until the user answers, runs the user's commands and prints the page in front on a text screen.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -31,11 +30,6 @@ namespace Phone
         {
             this.salida = salida;
         }
-
-        public Application App => app;
-
-        /// <summary>The page in front, as the user sees it.</summary>
-        public Page Frente => frente;
 
         public void Arrancar()
         {
@@ -88,13 +82,15 @@ namespace Phone
                     break;
                 case "pick": aviso = Elegir(nombre, valor); break;
                 case "toggle": aviso = Con<Switch>(nombre, s => s.IsToggled = !s.IsToggled); break;
-                case "date": aviso = Con<DatePicker>(nombre, d => d.Date = DateTime.ParseExact(valor, "yyyy-MM-dd", CultureInfo.InvariantCulture)); break;
+                case "date":
+                    aviso = DateTime.TryParseExact(valor, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var fecha)
+                        ? Con<DatePicker>(nombre, d => d.Date = fecha) : "La fecha se escribe yyyy-mm-dd";
+                    break;
                 case "draw":
-                    aviso = Con<SignaturePadView>(nombre, f => f.AddStroke(valor.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p =>
-                    {
-                        var xy = p.Split(',');
-                        return new Point(double.Parse(xy[0], CultureInfo.InvariantCulture), double.Parse(xy[1], CultureInfo.InvariantCulture));
-                    })));
+                    var puntos = valor.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(','))
+                        .Select(xy => xy.Length == 2 && double.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var x)
+                            && double.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var y) ? new Point(x, y) : (Point?)null).ToList();
+                    aviso = puntos.Count > 0 && puntos.All(p => p != null) ? Con<SignaturePadView>(nombre, f => f.AddStroke(puntos.Select(p => p.Value))) : "Los puntos se escriben x,y x,y ...";
                     break;
                 case "answer": aviso = Responder(resto); break;
                 case "back": Atras(); break;
@@ -144,7 +140,8 @@ namespace Phone
 
         string Elegir(string nombre, string valor)
         {
-            int n = int.Parse(valor);
+            if (!int.TryParse(valor, out int n))
+                return "Falta el número de fila";
             var vista = Buscar(nombre);
             if (vista is ListView lista)
             {
@@ -240,7 +237,7 @@ namespace Phone
                 return;
             for (Element e = nueva; e != null; e = e.Parent)
             {
-                if (e is VisualElement v && !v.IsPlatformEnabled())
+                if (e is VisualElement v && !(bool)plataforma.GetValue(v))
                     plataforma.SetValue(v, true);
                 if (e is NavigationPage n && navegaciones.Add(n))
                 {
@@ -418,12 +415,5 @@ namespace Phone
                     nombres[e] = campo.Name;
             return nombres;
         }
-    }
-
-    static class Extensiones
-    {
-        static readonly PropertyInfo plataforma = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-
-        public static bool IsPlatformEnabled(this VisualElement v) => (bool)plataforma.GetValue(v);
     }
 }
