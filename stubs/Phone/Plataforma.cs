@@ -20,7 +20,7 @@ namespace Phone
     {
         readonly BlockingCollection<(SendOrPostCallback, object)> cola = new BlockingCollection<(SendOrPostCallback, object)>();
         int operaciones;
-        public Thread Hilo = Thread.CurrentThread;
+        public Thread Hilo;
 
         public int Pendientes => Volatile.Read(ref operaciones);
 

@@ -33,6 +33,7 @@ namespace Phone
 
         public void Arrancar()
         {
+            hilo.Hilo = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(hilo);
             Device.PlatformServices = new Servicios(hilo);
             Device.Info = new Pantalla();
