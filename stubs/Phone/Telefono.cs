@@ -113,15 +113,16 @@ namespace Phone
             if (dialogos.Count > 0)
                 return "Hay un aviso abierto";
             var hoja = frente;
+            var nombres = Nombres(hoja);
             foreach (var item in hoja.ToolbarItems)
-                if (item.Text?.Trim() == texto || Nombres(hoja).TryGetValue(item, out var n) && n == texto)
+                if (item.Text?.Trim() == texto || nombres.TryGetValue(item, out var n) && n == texto)
                 {
                     if (!item.IsEnabled)
                         return texto + " está desactivado";
                     ((IMenuItemController)item).Activate();
                     return null;
                 }
-            var boton = Vistas(hoja).OfType<Button>().FirstOrDefault(b => b.Text?.Trim() == texto || Nombre(b) == texto);
+            var boton = Vistas(hoja).OfType<Button>().FirstOrDefault(b => b.Text?.Trim() == texto || nombres.TryGetValue(b, out var n) && n == texto);
             if (boton != null)
             {
                 if (!boton.IsEnabled)
@@ -206,7 +207,8 @@ namespace Phone
         /// <summary>A visible view of the page in front by its x:Name.</summary>
         Element Buscar(string nombre)
         {
-            return Vistas(frente).FirstOrDefault(v => Nombre(v) == nombre);
+            var nombres = Nombres(frente);
+            return Vistas(frente).FirstOrDefault(v => nombres.TryGetValue(v, out var n) && n == nombre);
         }
 
         TabbedPage Pestanas()
@@ -400,11 +402,6 @@ namespace Phone
             foreach (var hijo in ((IElementController)elemento).LogicalChildren)
                 foreach (var v in Vistas(hijo))
                     yield return v;
-        }
-
-        string Nombre(Element elemento)
-        {
-            return Nombres(frente).TryGetValue(elemento, out var n) ? n : null;
         }
 
         /// <summary>Each named view of the page by its x:Name: the fields that InitializeComponent fills.</summary>
