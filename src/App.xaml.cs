@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 namespace AlmeBex
@@ -81,11 +83,16 @@ namespace AlmeBex
             {
 
                 // Downloads from the server run before uploads, so pulled customers and articles
-                // reach the local database before local customers and documents are sent.
+                // reach the local database before local customers and documents are sent. The
+                // sync writes numbers with the thread's culture, so it runs with point decimals
+                // and the thread gets its own culture back afterwards.
+                var cultura = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                 Database.AltasClientesdeSql();
                 Database.AltasArticulosdeSql();
                 Database.AltaClienteAsql();
                 Database.AltaDocumentoAsql();
+                Thread.CurrentThread.CurrentCulture = cultura;
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -107,12 +108,19 @@ namespace AlmeBex.Tests
         [Fact]
         public void AlIrseAlFondoConRedSincroniza()
         {
+            Environment.SetEnvironmentVariable("PHONE_GPS", "37.5443,-4.7278");
             Configurar(agente: 7);
             Servidor("INSERT INTO CLIENTE (codigo,razon_social,localidad,agente,envio) VALUES (501,'De la oficina','Jaen',7,'A')");
-            Orden("tap Clientes", "tap Añadir", "type razon_socialEntry Del movil", "tap Guardar");
-            Orden("sleep");
+            Orden("tap Solreza", "tap Clientes", "tap Añadir", "type razon_socialEntry Del movil", "tap Guardar", "pick listView 1", "tap Guardar");
+            Orden("tap Articulos", "tap Añadir", "type codigoEntry OL", "type descripcionEntry Aceite", "type precio1Entry 3,75",
+                "type precio2Entry 3,75", "type precio3Entry 3,75", "type tivaEntry 1", "tap Guardar");
+            Orden("tap Albaranes", "tap Añadir", "pick listView 1", "tap Articulo", "pick listView 1", "type cantidadEntry 2", "tap Guardar",
+                "tap Firmar", "draw ObjFirma 10,10 40,40", "tap Aceptar", "back", "back");
+            Orden("sleep", "sleep");
             Assert.Contains("De la oficina", Orden("tap Albaranes", "tap Clientes"));
-            Assert.Contains(LeerServidor("select razon_social from CLIENTE"), f => (string)f[0] == "Del movil");
+            Assert.Equal(new object[] { 37.5443, -4.7278 }, LeerServidor("select lat,lon from CLIENTE where razon_social='Del movil'").Single());
+            Assert.Single(LeerServidor("select numero from OPERACIONES where numero='170000'"));
+            Assert.Equal(new object[] { "OL", 3.75, 2.0 }, LeerServidor("select codigoart,precio,cantidad from MOVIMIENTOS where numero='170000'").Single());
         }
 
         [Fact]
