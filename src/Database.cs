@@ -180,10 +180,10 @@ namespace AlmeBex
         public Task<List<ArticuloC>> GetArticulosAsync()
         {
             string sqli;
-            // There is no WHERE clause, so every article is paired with every Person row. With
-            // more than one customer, each article appears once per customer.
-            sqli = "SELECT FotoArticulos.imgruta,case when FotoArticulos.imgruta>'' then '500' else '1200' end as Altura, Articulo.CODIGO, Articulo.DESCRIPCION,Person.Descuento, CASE WHEN Person.tipo_iva=3 then 0 else IVA.IVA END AS IVA, CASE WHEN Person.Tipo_iva=2 THEN REC ELSE 0 END AS REC, CASE WHEN Person.TARIFA=1 THEN Articulo.P_V_1 ELSE CASE WHEN Person.TARIFA=2 THEN Articulo.P_V_2 ELSE Articulo.P_V_3 END END AS PRECIO,Articulo.P_V_1,Articulo.P_V_2,Articulo.P_V_3,Articulo.TIVA FROM PERSON, (articulo left JOIN Iva ON Articulo.TIVA = Iva.TIVA) left join FotoArticulos on  Articulo.codigo = FotoArticulos.codigo;";
-            return _database.QueryAsync<ArticuloC>(sqli);
+            // Every article is paired with the customer in GlCli only, whose tariff, VAT type and
+            // discount give its columns.
+            sqli = "SELECT FotoArticulos.imgruta,case when FotoArticulos.imgruta>'' then '500' else '1200' end as Altura, Articulo.CODIGO, Articulo.DESCRIPCION,Person.Descuento, CASE WHEN Person.tipo_iva=3 then 0 else IVA.IVA END AS IVA, CASE WHEN Person.Tipo_iva=2 THEN REC ELSE 0 END AS REC, CASE WHEN Person.TARIFA=1 THEN Articulo.P_V_1 ELSE CASE WHEN Person.TARIFA=2 THEN Articulo.P_V_2 ELSE Articulo.P_V_3 END END AS PRECIO,Articulo.P_V_1,Articulo.P_V_2,Articulo.P_V_3,Articulo.TIVA FROM PERSON, (articulo left JOIN Iva ON Articulo.TIVA = Iva.TIVA) left join FotoArticulos on  Articulo.codigo = FotoArticulos.codigo WHERE Person.ID=?;";
+            return _database.QueryAsync<ArticuloC>(sqli, App.GlCli);
         }
 
         public Task<List<LineaDoc2>> GetArtVendidosClienteAsync()
@@ -192,7 +192,7 @@ namespace AlmeBex
             // Sumaneta1 is quantity times price less the percentage discount, rounded to 2 places.
             // For example, 2 × 10.00 with 10 discount gives 18.00. Only the 10 most recent sales
             // of this article to this customer are returned.
-            sqli = "select LineasDoc.ID,Articulo.codigo, Documento.Fecha ,Person.Razon_social, case when lineasdoc.cantidad<>1 then lineasdoc.cantidad||'X'||lineasdoc.precio||'' else ' ' end || case when LineasDoc.Descuento = 0 then ' ' else ' ('||round(Lineasdoc.Descuento,0)||') ' end || lineasdoc.descripcion as descripcion, lineasdoc.cantidad,LineasDoc.Precio,LineasDoc.Descuento, LineasDoc.Cantidad,round((LineasDoc.Cantidad*LineasDoc.Precio)-((LineasDoc.Cantidad*LineasDoc.Precio)*LineasDoc.Descuento)/100,2) as Sumaneta1,((LineasDoc.Cantidad*LineasDoc.Precio)-((LineasDoc.Cantidad*LineasDoc.Precio)*LineasDoc.Descuento)/100*LineasDoc.Iva)/100 as IvaI, LineasDoc.Cantidad*LineasDoc.Precio as suma from ((LineasDoc left JOIN Documento ON LineasDoc.IDDocumento = Documento.ID ) left JOIN Articulo ON LineasDoc.IDArticulo = Articulo.Codigo) left JOIN Person ON Documento.IDCliente = Person.ID  WHERE Lineasdoc.IDArticulo =? and Documento.IDCliente=" + App.GlCli.ToString() + " order by documento.fecha desc LIMIT 10 ;";
+            sqli = "select LineasDoc.ID,Articulo.codigo, Documento.Fecha ,Person.Razon_social, case when lineasdoc.cantidad<>1 then lineasdoc.cantidad||'X'||lineasdoc.precio||'' else ' ' end || case when LineasDoc.Descuento = 0 then ' ' else ' ('||round(Lineasdoc.Descuento,0)||') ' end || lineasdoc.descripcion as descripcion, lineasdoc.cantidad,LineasDoc.Precio,LineasDoc.Descuento, LineasDoc.Cantidad,round((LineasDoc.Cantidad*LineasDoc.Precio)-((LineasDoc.Cantidad*LineasDoc.Precio)*LineasDoc.Descuento)/100,2) as Sumaneta1,(((LineasDoc.Cantidad*LineasDoc.Precio)-((LineasDoc.Cantidad*LineasDoc.Precio)*LineasDoc.Descuento)/100)*LineasDoc.Iva)/100 as IvaI, LineasDoc.Cantidad*LineasDoc.Precio as suma from ((LineasDoc left JOIN Documento ON LineasDoc.IDDocumento = Documento.ID ) left JOIN Articulo ON LineasDoc.IDArticulo = Articulo.Codigo) left JOIN Person ON Documento.IDCliente = Person.ID  WHERE Lineasdoc.IDArticulo =? and Documento.IDCliente=" + App.GlCli.ToString() + " order by documento.fecha desc LIMIT 10 ;";
             return _database.QueryAsync<LineaDoc2>(sqli, App.GlArt);
         }
 
@@ -239,7 +239,7 @@ namespace AlmeBex
         public Task<List<LineaDoc2>> DocAsync()
         {
             string sqli;
-            sqli = "select LineasDoc.ID,Articulo.codigo, Documento.Fecha ,Person.Razon_social, case when lineasdoc.cantidad<>1 then lineasdoc.cantidad||'X'||lineasdoc.precio||'' else ' ' end || case when LineasDoc.Descuento = 0 then ' ' else ' ('||round(Lineasdoc.Descuento,0)||') ' end || lineasdoc.descripcion as descripcion, lineasdoc.cantidad,LineasDoc.Precio,LineasDoc.Descuento, LineasDoc.Cantidad,round((LineasDoc.Cantidad*LineasDoc.Precio)-((LineasDoc.Cantidad*LineasDoc.Precio)*LineasDoc.Descuento)/100,2) as Sumaneta1,((LineasDoc.Cantidad*LineasDoc.Precio)-((LineasDoc.Cantidad*LineasDoc.Precio)*LineasDoc.Descuento)/100*LineasDoc.Iva)/100 as IvaI, LineasDoc.Cantidad*LineasDoc.Precio as suma from ((LineasDoc left JOIN Documento ON LineasDoc.IDDocumento = Documento.ID ) left JOIN Articulo ON LineasDoc.IDArticulo = Articulo.Codigo) left JOIN Person ON Documento.IDCliente = Person.ID  WHERE Documento.ID ='" + App.GlDoc.ToString() + "'";
+            sqli = "select LineasDoc.ID,Articulo.codigo, Documento.Fecha ,Person.Razon_social, case when lineasdoc.cantidad<>1 then lineasdoc.cantidad||'X'||lineasdoc.precio||'' else ' ' end || case when LineasDoc.Descuento = 0 then ' ' else ' ('||round(Lineasdoc.Descuento,0)||') ' end || lineasdoc.descripcion as descripcion, lineasdoc.cantidad,LineasDoc.Precio,LineasDoc.Descuento, LineasDoc.Cantidad,round((LineasDoc.Cantidad*LineasDoc.Precio)-((LineasDoc.Cantidad*LineasDoc.Precio)*LineasDoc.Descuento)/100,2) as Sumaneta1,(((LineasDoc.Cantidad*LineasDoc.Precio)-((LineasDoc.Cantidad*LineasDoc.Precio)*LineasDoc.Descuento)/100)*LineasDoc.Iva)/100 as IvaI,(((LineasDoc.Cantidad*LineasDoc.Precio)-((LineasDoc.Cantidad*LineasDoc.Precio)*LineasDoc.Descuento)/100)*LineasDoc.Rec)/100 as RecI, LineasDoc.Cantidad*LineasDoc.Precio as suma from ((LineasDoc left JOIN Documento ON LineasDoc.IDDocumento = Documento.ID ) left JOIN Articulo ON LineasDoc.IDArticulo = Articulo.Codigo) left JOIN Person ON Documento.IDCliente = Person.ID  WHERE Documento.ID ='" + App.GlDoc.ToString() + "'";
             return _database.QueryAsync<LineaDoc2>(sqli);
         }
         public Task<List<Person>> ClientesCercaAsync()
@@ -559,6 +559,8 @@ namespace AlmeBex
                                     Tipo_iva = reader.GetInt32(15),
                                     Tarifa = reader.GetInt32(13),
                                     Descuento = reader.GetDouble(14),
+                                    ClieLon = reader.GetDouble(17),
+                                    ClieLat = reader.GetDouble(18),
                                     Envio = "W"
                                 }
                                     ); 
@@ -580,6 +582,7 @@ namespace AlmeBex
                     connBorrar.Open();
                     MySqlCommand cmdBorrar = new MySqlCommand(sql, connBorrar);
                     cmdBorrar.ExecuteNonQuery();
+                    connBorrar.Close();
                 }
 
 
@@ -660,10 +663,6 @@ namespace AlmeBex
             {
                 SQLiteConnection connection1 = new SQLiteConnection(Path.Combine(
                         Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "almebex7.db3"));
-                // DocCobEsc is emptied and then fully reloaded from the server, so any local
-                // ImpCobrado changes not yet sent are replaced by the server figures.
-                connection1.Execute("DELETE FROM DocCobEsc;");
-
                 App.GlCli = -1;
 
                 // This reads every server document with no agent filter, so the list holds the
@@ -683,6 +682,10 @@ namespace AlmeBex
                         using (MySqlDataReader reader = cmd.ExecuteReader())
                         {
                             App.GlCli = 0;
+                            // DocCobEsc is emptied once the server has answered and then fully
+                            // reloaded, so any local ImpCobrado changes not yet sent are replaced
+                            // by the server figures, and a failed fetch keeps the old list.
+                            connection1.Execute("DELETE FROM DocCobEsc;");
 
                             while (reader.Read())
                             {
@@ -808,7 +811,7 @@ namespace AlmeBex
             try
             {
                 App.GlCli = -1;
-                string sql = "SELECT CLIENTE.codigo,CLIENTE.razon_social,CLIENTE.n_comercial,CLIENTE.domicilio,CLIENTE.localidad,CLIENTE.provincia,CLIENTE.id,CLIENTE.C_P,CLIENTE.TELEFONO,CLIENTE.EMAIL, CLIENTE.CIF,CLIENTE.T_IVA,CLIENTE.TARIFA,CLIENTE.descuento FROM CLIENTE where CLIENTE.id >0 and agente=" +App.GlAgente.ToString() + " order by CLIENTE.codigo";
+                string sql = "SELECT CLIENTE.codigo,CLIENTE.razon_social,CLIENTE.n_comercial,CLIENTE.domicilio,CLIENTE.localidad,CLIENTE.provincia,CLIENTE.id,CLIENTE.C_P,CLIENTE.TELEFONO,CLIENTE.EMAIL, CLIENTE.CIF,CLIENTE.T_IVA,CLIENTE.TARIFA,CLIENTE.descuento,CLIENTE.LON,CLIENTE.LAT FROM CLIENTE where CLIENTE.id >0 and agente=" +App.GlAgente.ToString() + " order by CLIENTE.codigo";
                 App.GlCli = -2;
                 using (MySqlConnection conn = new MySqlConnection(App.CadConexion))
                 {
@@ -842,6 +845,8 @@ namespace AlmeBex
                                     Tipo_iva = reader.GetInt32(11),
                                     Tarifa = reader.GetInt32(12),
                                     Descuento = reader.GetDouble(13),
+                                    ClieLon = reader.GetDouble(14),
+                                    ClieLat = reader.GetDouble(15),
                                     Envio = ""
                                 }
                                     ); 
@@ -857,6 +862,7 @@ namespace AlmeBex
                     connBorrar.Open();
                     MySqlCommand cmdBorrar = new MySqlCommand(sql, connBorrar);
                     cmdBorrar.ExecuteNonQuery();
+                    connBorrar.Close();
                 }
 
 
@@ -893,14 +899,12 @@ namespace AlmeBex
                 foreach (var record in records)
                 {
 
-                    // The ",0" prefix keeps the coordinate a valid SQL number even when it is
-                    // negative. For example, 0-3.7 evaluates to -3.7 and 03.7 to 3.7. Numbers are
-                    // written with the current culture's ToString, so they form valid SQL only
-                    // where the decimal separator is a point.
+                    // Discount and position go in as parameters, so their decimals do not depend
+                    // on the culture's separator.
                     MySqlCommand cmd = new MySqlCommand("INSERT INTO CLIENTE (ID,RAZON_SOCIAL,ENVIO,N_COMERCIAL,DOMICILIO,LOCALIDAD,C_P,CIF,TELEFONO,EMAIL,PROVINCIA,TARIFA,T_IVA,codigo,agente,descuento,lon,lat) VALUES (" + record.ID.ToString() + ",@razon"
                             + ",'W',@nombre,@domicilio,@localidad, '" + record.Codigo_postal.ToString() + "', @cif"
                             + ",'" + record.Telefono.ToString() + "',@email,@provincia," + record.Tarifa.ToString() + "," + record.Tipo_iva.ToString()
-                            + "," + record.Codigo.ToString() + "," + App.GlAgente.ToString() + "," + record.Descuento.ToString() + ",0" + record.ClieLon.ToString() + ",0" + record.ClieLat.ToString() + ")", conn);
+                            + "," + record.Codigo.ToString() + "," + App.GlAgente.ToString() + ",@descuento,@lon,@lat)", conn);
                     // Text fields go in as parameters, and null becomes an empty string so that
                     // NOT NULL server columns accept it.
                     cmd.Parameters.AddWithValue("@razon", record.Razon_social ?? "");
@@ -910,6 +914,9 @@ namespace AlmeBex
                     cmd.Parameters.AddWithValue("@cif", record.Cif ?? "");
                     cmd.Parameters.AddWithValue("@email", record.Email ?? "");
                     cmd.Parameters.AddWithValue("@provincia", record.Provincia ?? "");
+                    cmd.Parameters.AddWithValue("@descuento", record.Descuento);
+                    cmd.Parameters.AddWithValue("@lon", record.ClieLon);
+                    cmd.Parameters.AddWithValue("@lat", record.ClieLat);
 
                     cmd.ExecuteNonQuery();
                 }
@@ -921,7 +928,7 @@ namespace AlmeBex
 
                 ///// Operaciones
 
-                sqli = "SELECT OPERACIONES.NUMERO FROM OPERACIONES WHERE OPERACIONES.ENVIO='V'"; 
+                sqli = "SELECT OPERACIONES.NUMERO FROM OPERACIONES WHERE OPERACIONES.ENVIO='V' AND AGENTE=@agente";
                 using (MySqlConnection conne = new MySqlConnection(App.CadConexion))
                 {
                     App.GlCli = -3;
@@ -929,6 +936,7 @@ namespace AlmeBex
                     App.GlCli = -4;
                     using (MySqlCommand cmde = new MySqlCommand(sqli, conne))
                     {
+                        cmde.Parameters.AddWithValue("@agente", App.GlAgente);
                         App.GlCli = -5;
                         using (MySqlDataReader reader = cmde.ExecuteReader())
                         {
@@ -947,8 +955,7 @@ namespace AlmeBex
 
 
                 
-                // Only this agent's confirmations are deleted, although the read above took 'V'
-                // rows for every agent.
+                // Only this agent's confirmations are read above and deleted here.
                 MySqlCommand cmdBorrar = new MySqlCommand("DELETE FROM OPERACIONES WHERE OPERACIONES.ENVIO = 'V' AND AGENTE = " + App.GlAgente.ToString() + "; ", conn);
                 cmdBorrar.ExecuteNonQuery();
                 conn.Close();
@@ -996,10 +1003,11 @@ namespace AlmeBex
                     // The date is sent as yyyy-MM-dd, so the time of day is dropped.
                     MySqlCommand cmd = new MySqlCommand("INSERT INTO CAJA (ID,FECHA,TIPO,CONCEPTO,IMPORTE,AGENTE,CIERRE,IDDOCUMENTO,NUMDOC) " +
                         "VALUES (" + record.ID.ToString() + ",'" + record.Fecha.ToString("yyyy-MM-dd") + "'," + record.Tipo.ToString() + ",@concepto"
-                        + "," + record.Importe.ToString() + "," + App.GlAgente.ToString() + "," + record.Cierre.ToString() + "," + record.IDDocumento.ToString() +
+                        + ",@importe," + App.GlAgente.ToString() + "," + record.Cierre.ToString() + "," + record.IDDocumento.ToString() +
                         ",@numdoc)", conn);
                     cmd.Parameters.AddWithValue("@concepto", record.Concepto ?? "");
                     cmd.Parameters.AddWithValue("@numdoc", record.FacturaEsc ?? "");
+                    cmd.Parameters.AddWithValue("@importe", record.Importe);
                     cmd.ExecuteNonQuery();
                 }
                
@@ -1046,9 +1054,12 @@ namespace AlmeBex
                 {
                     MySqlCommand cmd = new MySqlCommand("INSERT INTO MOVIMIENTOS (NUMERO,CODIGOART,DTO,PRECIO,CANTIDAD,DESCRIPCION) " +
                         "VALUES ('" + Convert.ToString(record.ID) + "',@codigoart"
-                        + "," + record.Descuento.ToString() + "," + record.Precio.ToString() + "," + record.Cantidad.ToString() + ",@descripcion)", conn);
+                        + ",@dto,@precio,@cantidad,@descripcion)", conn);
                     cmd.Parameters.AddWithValue("@codigoart", Convert.ToString(record.IDArticulo) ?? "");
                     cmd.Parameters.AddWithValue("@descripcion", Convert.ToString(record.Descripcion) ?? "");
+                    cmd.Parameters.AddWithValue("@dto", record.Descuento);
+                    cmd.Parameters.AddWithValue("@precio", record.Precio);
+                    cmd.Parameters.AddWithValue("@cantidad", record.Cantidad);
                     cmd.ExecuteNonQuery();
                 }
 

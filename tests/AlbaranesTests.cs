@@ -111,7 +111,7 @@ namespace AlmeBex.Tests
             var nota = Orden("tap Eliminar", "answer Aceptar");
             Assert.Contains("listView: (vacía)", nota);
             Assert.Empty(Local<LineasDoc>("select * from LineasDoc"));
-            Assert.True(Nota.Total < 2.96324 - 2.66 + 0.001);
+            Assert.Equal(0, Nota.Total, 5);
         }
 
         [Fact]

@@ -42,6 +42,18 @@ namespace AlmeBex.Tests
         }
 
         [Fact]
+        public void PrecioNoNumericoAvisaYNoGuarda()
+        {
+            Arrancar();
+            var aviso = Orden("tap Articulos", "tap Añadir", "type codigoEntry A1", "type descripcionEntry Leche", "type precio1Entry uno", "tap Guardar");
+            Assert.Contains("** Aviso: Atencion: No se ha guardado", aviso);
+            Assert.Empty(Local<Articulo>("select * from Articulo"));
+            Orden("answer ACEPTAR", "type precio1Entry 1,5", "type precio2Entry 1", "type precio3Entry 1", "type tivaEntry 1", "tap Guardar");
+            Assert.Contains("** Aviso: Atencion: No se ha guardado", Orden("pick listView 1", "type precio2Entry", "tap Guardar"));
+            Assert.Equal(1.0, Local<Articulo>("select * from Articulo").Single().P_V_2);
+        }
+
+        [Fact]
         public void EanYSuDuplicadoYLotes()
         {
             Arrancar();

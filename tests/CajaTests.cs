@@ -98,7 +98,8 @@ namespace AlmeBex.Tests
 
             var cobro = Orden("pick listView 1");
             Assert.Contains("Bar Manolo\nImporte\n100\nCobrado\n20\nPendiente\n80\n", cobro);
-            Orden("type Cobrar abc", "tap Efectivo");
+            Assert.Contains("** Aviso: Cobro: No se ha cobrado", Orden("type Cobrar abc", "tap Efectivo"));
+            Orden("answer ACEPTAR");
             Assert.Empty(Local<Caja>("select * from Caja"));
             Assert.Contains("1. Bar Manolo | 2001 | 100 | 50", Orden("type Cobrar 30", "tap Efectivo"));
             var entrada = Local<Caja>("select * from Caja").Single();

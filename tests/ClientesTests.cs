@@ -28,6 +28,19 @@ namespace AlmeBex.Tests
         }
 
         [Fact]
+        public void NumerosNoValidosAvisanYNoGuardan()
+        {
+            Arrancar();
+            var aviso = Orden("tap Clientes", "tap Añadir", "type razon_socialEntry Bar Manolo", "type telefonoEntry +34 600 11 22 33", "tap Guardar");
+            Assert.Contains("** Aviso: Atencion: No se ha guardado", aviso);
+            Assert.Empty(Local<Person>("select * from Person"));
+            Orden("answer ACEPTAR", "type telefonoEntry 600112233", "tap Guardar");
+            Assert.Contains("** Aviso: Atencion: No se ha guardado", Orden("pick listView 1", "type descuentoEntry cinco", "tap Guardar"));
+            var cliente = Local<Person>("select * from Person").Single();
+            Assert.Equal((600112233, 0.0), (cliente.Telefono, cliente.Descuento));
+        }
+
+        [Fact]
         public void BuscarMientrasSeEscribe()
         {
             Arrancar();

@@ -107,14 +107,20 @@ namespace AlmeBex.Tests
         /// <summary>The office's settings and VAT types, imported by the first Guardar of Configuración, then the agent saved.</summary>
         protected void Configurar(int agente = 7, bool tpv = false)
         {
-            Servidor("INSERT INTO CONFIGURACION (r_s,n_c,domicilio,c_p,localidad,provincia,telefono,email,cif) VALUES ('Distribuciones Sol SL','Solreza','Calle Mayor 1',28001,'Madrid','Madrid','910000000','oficina@solreza.es','B12345678')");
-            Servidor("INSERT INTO IVA (t_iva,iva,rec) VALUES (1,21,5.2),(2,10,1.4),(3,4,0.5)");
+            Oficina();
             Arrancar();
             Orden("tap Configuracion", "type ServidorEntry 127.0.0.1", "type UsuarioEntry almebex", "type paswordEntry almebex", "tap Guardar",
                 "type AgenteEntry " + agente, "type EmpleadoEntry 3");
             if (tpv)
                 Orden("toggle TpvAutomatico");
             Orden("tap Guardar");
+        }
+
+        /// <summary>The office's company data and VAT types on the server.</summary>
+        protected static void Oficina()
+        {
+            Servidor("INSERT INTO CONFIGURACION (r_s,n_c,domicilio,c_p,localidad,provincia,telefono,email,cif) VALUES ('Distribuciones Sol SL','Solreza','Calle Mayor 1',28001,'Madrid','Madrid','910000000','oficina@solreza.es','B12345678')");
+            Servidor("INSERT INTO IVA (t_iva,iva,rec) VALUES (1,21,5.2),(2,10,1.4),(3,4,0.5)");
         }
     }
 }

@@ -40,7 +40,7 @@ namespace AlmeBex.Tests
         public void RecibirTraeLoDeEsteAgenteYLoQuitaDeLaCola()
         {
             Configurar(agente: 7);
-            Servidor("INSERT INTO CLIENTE (codigo,razon_social,n_comercial,localidad,c_p,telefono,agente,tarifa,t_iva,descuento,envio) VALUES (501,'Bar Manolo','Manolo','Jaen','23001','953000000',7,2,2,5,'A'),(502,'De otro agente','Otro','Ubeda','','',8,1,1,0,'A')");
+            Servidor("INSERT INTO CLIENTE (codigo,razon_social,n_comercial,localidad,c_p,telefono,agente,tarifa,t_iva,descuento,lat,lon,envio) VALUES (501,'Bar Manolo','Manolo','Jaen','23001','953000000',7,2,2,5,37.7796,-3.7849,'A'),(502,'De otro agente','Otro','Ubeda','','',8,1,1,0,0,0,'A')");
             Servidor("INSERT INTO ARTICULO (codigo,descripcion,p_v_1,p_v_2,p_v_3,t_iva,agente,envio) VALUES ('A1','Leche entera',1.5,1.4,1.3,2,7,'A')");
             Servidor("INSERT INTO ARTI_MASCODI (codigo,codigo_barra,agente,envio) VALUES ('A1','8400000000017',7,'A')");
             Servidor("INSERT INTO DOCUMENTO (numero,fecha,nomcli,importet,impcobrado) VALUES ('2001','2026-12-01','Bar Manolo',100,20)");
@@ -51,6 +51,7 @@ namespace AlmeBex.Tests
             Assert.DoesNotContain("De otro agente", clientes);
             var cliente = Local<Person>("select * from Person").Single();
             Assert.Equal((501, 2, 2, 5.0, 23001), (cliente.Codigo, cliente.Tarifa, cliente.Tipo_iva, cliente.Descuento, cliente.Codigo_postal));
+            Assert.Equal((37.7796, -3.7849), (cliente.ClieLat, cliente.ClieLon));
             Assert.Contains("1. Leche entera | A1 | 1,5", Orden("tap Articulos"));
             Assert.Contains("1. 8400000000017", Orden("pick listView 1"));
             Assert.Contains("1. Bar Manolo | 2001 | 100 | 20", Orden("tap Solreza", "tap CAJA", "tap Documentos"));
@@ -88,6 +89,10 @@ namespace AlmeBex.Tests
             Assert.Equal(new[] { 1, 5, 9 }, caja.Select(f => (int)f[0]));
             Assert.All(caja, f => Assert.Equal(1, f[2]));
 
+            Servidor("INSERT INTO OPERACIONES (numero,envio,agente) VALUES ('170000','V',8)");
+            Orden("tap ENVIAR");
+            Assert.Contains("Imagen: ba.png", Orden("tap Albaranes"));
+            Orden("tap Sincronizar");
             Servidor("UPDATE OPERACIONES SET envio='V'");
             Orden("tap ENVIAR");
             Assert.Contains("1. 170000 | ", Orden("tap Albaranes"));
@@ -128,12 +133,29 @@ namespace AlmeBex.Tests
         {
             Configurar(agente: 7);
             Orden("tap Clientes", "tap Añadir", "type razon_socialEntry Bar Nuevo", "tap Guardar");
+            Servidor("INSERT INTO DOCUMENTO (numero,fecha,nomcli,importet,impcobrado) VALUES ('2001','2026-12-01','Bar Manolo',100,20)");
+            Orden("tap Sincronizar", "tap RECIBIR");
             Orden("tap Configuracion", "type ServidorEntry 127.0.0.2", "tap Guardar");
             var pagina = Orden("tap Sincronizar", "tap ENVIAR");
             Assert.Contains("Unable to connect", pagina);
             Assert.Equal("W", Local<Person>("select * from Person").Single().Envio);
             Orden("tap RECIBIR");
             Assert.Contains("1. Bar Nuevo", Orden("tap Clientes"));
+            Assert.Contains("1. Bar Manolo | 2001", Orden("tap Solreza", "tap CAJA", "tap Documentos"));
+        }
+
+        [Fact]
+        public void ConfiguracionNoValidaAvisaYNoGuarda()
+        {
+            Oficina();
+            Arrancar();
+            var aviso = Orden("tap Configuracion", "type ServidorEntry 127.0.0.1", "type UsuarioEntry almebex", "type paswordEntry otra", "tap Guardar");
+            Assert.Contains("** Aviso: Configuracion: No se ha guardado", aviso);
+            Assert.Empty(Local<ConfiguradionDatos>("select * from ConfiguradionDatos"));
+            Orden("answer ACEPTAR", "type paswordEntry almebex", "tap Guardar");
+            Assert.Contains("** Aviso: Configuracion: No se ha guardado", Orden("type AgenteEntry siete", "tap Guardar"));
+            Assert.Equal(0, Local<ConfiguradionDatos>("select * from ConfiguradionDatos").Single().C_Agente);
+            Assert.Equal(0, App.GlAgente);
         }
     }
 }

@@ -145,10 +145,15 @@ namespace AlmeBex.Views
             {
                 return;
             }
-            // The "all paid" options take the whole outstanding amount from the label.
+            // The "all paid" options take the whole outstanding amount from the label, and the
+            // partial ones the amount typed in Importe.
             if (!(action == "Cobrado parte efectivo" || action == "Cobrado parte Tarjetero"))
             {
                 ImporteS = pendientecobro.Text;
+            }
+            else
+            {
+                ImporteS = "0" + Importe.Text;
             }
             // Card options are logged with Tipo 2, and cash options keep Tipo 1.
             if(action == "cobrado todo con tarjetero" || action == "Cobrado parte Tarjetero" )

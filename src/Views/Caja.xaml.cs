@@ -278,7 +278,7 @@ namespace AlmeBex.Views
         }
         async void calculo()
         {
-            efectivo = double.Parse(f50000.Text) * 50 + double.Parse(f20000.Text) * 20 + double.Parse(f10000.Text) * 10 + double.Parse(f05000.Text) * 5 + double.Parse(f02000.Text)* 2 + double.Parse(f01000.Text) * 1 + double.Parse(f00500.Text)* 0.5 + double.Parse(f00200.Text) * 0.20 + double.Parse(f00100.Text) * 0.10 + double.Parse(f00050.Text) * 0.50 + double.Parse(f00020.Text) * 0.20 + double.Parse(f00010.Text) * 0.01 + double.Parse(f00005.Text)* 0.005 + double.Parse(f00002.Text) * 0.002 + double.Parse(f00001.Text) * 0.001;
+            efectivo = double.Parse(f50000.Text) * 500 + double.Parse(f20000.Text) * 200 + double.Parse(f10000.Text) * 100 + double.Parse(f05000.Text) * 50 + double.Parse(f02000.Text)* 20 + double.Parse(f01000.Text) * 10 + double.Parse(f00500.Text)* 5 + double.Parse(f00200.Text) * 2 + double.Parse(f00100.Text) * 1 + double.Parse(f00050.Text) * 0.50 + double.Parse(f00020.Text) * 0.20 + double.Parse(f00010.Text) * 0.10 + double.Parse(f00005.Text)* 0.05 + double.Parse(f00002.Text) * 0.02 + double.Parse(f00001.Text) * 0.01;
             EFE.Text = efectivo.ToString();
 
             billetescierre = f50000.Text+"#"+ f20000.Text + "#" + f10000.Text + "#" + f05000.Text + "#" + f02000.Text + "#" + f01000.Text + "#" + f00500.Text + "#" + f00200.Text + "#" + f00100.Text + "#" + f00050.Text + "#" + f00020.Text + "#" + f00010.Text + "#" + f00005.Text + "#" + f00002.Text + "#" + f00001.Text;

@@ -38,6 +38,8 @@ namespace AlmeBex.Views
         void OnSelection(object sender, SelectedItemChangedEventArgs e)
         {
             // This handler also runs when the selection is cleared, and SelectedItem is then null.
+            if (e.SelectedItem == null)
+                return;
             var cliente = (Person)e.SelectedItem;
             var id = Convert.ToInt32(cliente.ID.ToString());
             try

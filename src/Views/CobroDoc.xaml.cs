@@ -31,7 +31,7 @@ namespace AlmeBex.Views
             try
             {
                 // The till entry is saved before the invoice is marked paid; an empty or
-                // non-numeric Cobrar throws here and nothing is recorded.
+                // non-numeric Cobrar throws here, nothing is recorded and the user is told.
                 await App.Database.SaveCajaAsync(
                new AlmeBex.Caja
                {
@@ -46,7 +46,10 @@ namespace AlmeBex.Views
                 App.Database.CoboDocEscritorio(LabNumero.Text, (double.Parse(Cobrar.Text)*100));
                 Navigation.PopAsync();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Cobro", "No se ha cobrado: " + ex.Message, "ACEPTAR");
+            }
         }
     }
 }

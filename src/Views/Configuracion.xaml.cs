@@ -62,50 +62,60 @@ namespace AlmeBex.Views
             // An empty company name is taken to mean a row that was never filled in: the
             // connection string is built, the row is created and the form is reloaded from it
             // before saving.
-            if (Crazon_socialEntry.Text == null )
+            try
             {
-                // The user name doubles as the database name, so server user and schema must share
-                // that name.
-                App.CadConexion = "Server=" + ServidorEntry.Text + ";Database=" + UsuarioEntry.Text + ";Uid=" + UsuarioEntry.Text + ";Pwd=" + paswordEntry.Text;
-                App.Database.AltasConfiguracionSql();
-                ConfiguradionDatos TipoCde = await App.Database.GetItemAsync(1);
-                Crazon_socialEntry.Text = TipoCde.C_Razon_social;
-                nombre_comercialEntry.Text = TipoCde.C_N_Comercial;
-                domicilioEntry.Text = TipoCde.C_Domicilio;
-                localidadEntry.Text = TipoCde.C_Localidad;
-                provinciaEntry.Text = TipoCde.C_Provincia;
-                cifEntry.Text = TipoCde.C_Cif;
-                codigo_postalEntry.Text = Convert.ToString(TipoCde.C_CP);
-                telefonoEntry.Text = TipoCde.C_Telefono;
-                AgenteEntry.Text = Convert.ToString(TipoCde.C_Agente);
-                EmpleadoEntry.Text = Convert.ToString(TipoCde.C_Empleado);
-                App.GlAgente = TipoCde.C_Agente;
-                TpvAutomatico.IsToggled = TipoCde.TpvAuto;
-                App.AuTp = TipoCde.TpvAuto;
-                emailEntry.Text = TipoCde.C_Email;
-            }
+                if (Crazon_socialEntry.Text == null )
+                {
+                    // The user name doubles as the database name, so server user and schema must share
+                    // that name.
+                    App.CadConexion = "Server=" + ServidorEntry.Text + ";Database=" + UsuarioEntry.Text + ";Uid=" + UsuarioEntry.Text + ";Pwd=" + paswordEntry.Text;
+                    App.Database.AltasConfiguracionSql();
+                    ConfiguradionDatos TipoCde = await App.Database.GetItemAsync(1);
+                    Crazon_socialEntry.Text = TipoCde.C_Razon_social;
+                    nombre_comercialEntry.Text = TipoCde.C_N_Comercial;
+                    domicilioEntry.Text = TipoCde.C_Domicilio;
+                    localidadEntry.Text = TipoCde.C_Localidad;
+                    provinciaEntry.Text = TipoCde.C_Provincia;
+                    cifEntry.Text = TipoCde.C_Cif;
+                    codigo_postalEntry.Text = Convert.ToString(TipoCde.C_CP);
+                    telefonoEntry.Text = TipoCde.C_Telefono;
+                    AgenteEntry.Text = Convert.ToString(TipoCde.C_Agente);
+                    EmpleadoEntry.Text = Convert.ToString(TipoCde.C_Empleado);
+                    App.GlAgente = TipoCde.C_Agente;
+                    TpvAutomatico.IsToggled = TipoCde.TpvAuto;
+                    App.AuTp = TipoCde.TpvAuto;
+                    emailEntry.Text = TipoCde.C_Email;
+                }
 
-            // Always overwrites row ID 1. Int32.Parse throws on empty or non-numeric postcode,
-            // agent or employee text, so the save stops before any of the App values below change.
-            await App.Database.ActualizarCDAsync(new ConfiguradionDatos
+                // Always overwrites row ID 1. Int32.Parse throws on empty or non-numeric postcode,
+                // agent or employee text, and the first save finds no row when the server could not
+                // be read: the user is told and the save stops before any of the App values below
+                // change.
+                await App.Database.ActualizarCDAsync(new ConfiguradionDatos
+                {
+                    C_Razon_social = Crazon_socialEntry.Text,
+                    C_N_Comercial = nombre_comercialEntry.Text,
+                    C_Cif = cifEntry.Text,
+                    C_CP = Int32.Parse(codigo_postalEntry.Text),
+                    C_Domicilio = domicilioEntry.Text,
+                    C_Email = emailEntry.Text,
+                    C_Localidad = localidadEntry.Text,
+                    C_Provincia = provinciaEntry.Text,
+                    C_Telefono = telefonoEntry.Text,
+                    C_Agente = Int32.Parse(AgenteEntry.Text),
+                    C_Empleado = Int32.Parse(EmpleadoEntry.Text),
+                    c_servidor = ServidorEntry.Text,
+                    c_Usuario = UsuarioEntry.Text,
+                    C_Clave = paswordEntry.Text,
+                    TpvAuto = TpvAutomatico.IsToggled,
+                    ID = 1
+                });
+            }
+            catch (Exception ex)
             {
-                C_Razon_social = Crazon_socialEntry.Text,
-                C_N_Comercial = nombre_comercialEntry.Text,
-                C_Cif = cifEntry.Text,
-                C_CP = Int32.Parse(codigo_postalEntry.Text),
-                C_Domicilio = domicilioEntry.Text,
-                C_Email = emailEntry.Text,
-                C_Localidad = localidadEntry.Text,
-                C_Provincia = provinciaEntry.Text,
-                C_Telefono = telefonoEntry.Text,
-                C_Agente = Int32.Parse(AgenteEntry.Text),
-                C_Empleado = Int32.Parse(EmpleadoEntry.Text),
-                c_servidor = ServidorEntry.Text,
-                c_Usuario = UsuarioEntry.Text,
-                C_Clave = paswordEntry.Text,
-                TpvAuto = TpvAutomatico.IsToggled,
-                ID = 1
-            });
+                await DisplayAlert("Configuracion", "No se ha guardado: " + ex.Message, "ACEPTAR");
+                return;
+            }
             // These globals are set only after the database write succeeds, so memory never gets
             // ahead of what is stored.
             App.AuTp = TpvAutomatico.IsToggled;

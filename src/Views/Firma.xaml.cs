@@ -49,6 +49,7 @@ namespace AlmeBex.Views
 
             using (var stream = File.OpenWrite(filePath))
                 await image.CopyToAsync(stream);
+            image.Dispose();
 
             // ImpPdf is pushed before Firma is removed, since a page already popped can push
             // nothing; going back from ImpPdf skips the signature page.

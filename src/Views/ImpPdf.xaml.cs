@@ -53,7 +53,8 @@ namespace AlmeBex.Views
         }
 
         /// <summary>
-        /// Exceptions end in these handlers, so the caller's await always completes normally.
+        /// Exceptions end in these handlers, which tell the user, so the caller's await always
+        /// completes normally.
         /// </summary>
         public async Task SendEmail(string subject, string body, List<string> recipients, List<string> archiadj)
         {
@@ -78,19 +79,23 @@ namespace AlmeBex.Views
             catch (FeatureNotSupportedException fbsEx)
             {
                 // Email is not supported on this device
+                Forms9Patch.Toast.Create("Email no disponible", fbsEx.Message);
             }
             catch (Exception ex)
             {
                 // Some other exception occurred
+                Forms9Patch.Toast.Create("Error al enviar email", ex.Message);
             }
         }
 
         /// <summary>
         /// Renders the WebView to a PDF named after the document number, then stores it
-        /// base64-encoded in the Documento row with Envio 'W' and Cierre -1.
+        /// base64-encoded in the Documento row with Envio 'W' and Cierre -1. With no PDF made,
+        /// nothing is stored.
         /// </summary>
         private async void pepe()
         {
+            App.Variable3 = null;
             #region Create PDF using Toolbox
             if (Forms9Patch.ToPdfService.IsAvailable)
             {
@@ -124,6 +129,8 @@ namespace AlmeBex.Views
                 File.Delete(filePath);
 
 
+            if (App.Variable3 == null)
+                return;
             var pdf64 = Convert.ToBase64String(File.ReadAllBytes(App.Variable3));
 
             App.Database.sql("update Documento SET DocFirmado = '" + pdf64 + "',Envio='W', Cierre = " + (-1).ToString() + " where id=" + App.GlDoc.ToString());

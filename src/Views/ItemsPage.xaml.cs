@@ -36,6 +36,8 @@ namespace AlmeBex.Views
         }
         void OnSelection(object sender, SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null)
+                return;
             App.FechaAlb = DateTime.Now;
             App.Variable5 = "0";
 

@@ -42,6 +42,8 @@ namespace AlmeBex.Views
 
         private void OnSelection(object sender, SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null)
+                return;
             var selected = (ArticuloC)e.SelectedItem;
             App.GlArt = selected.Codigo.ToString();
             App.GlArticulo = selected.Codigo + selected.Descripcion;

@@ -35,10 +35,12 @@ namespace AlmeBex.Views
 
         /// <summary>
         /// Fired by ListView.ItemSelected, which also fires when the selection is cleared;
-        /// e.SelectedItem is then null and the cast leaves cliente null.
+        /// e.SelectedItem is then null and there is nothing to pick.
         /// </summary>
-        private void SelCli(object sender, SelectedItemChangedEventArgs e)
+        private async void SelCli(object sender, SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null)
+                return;
             Person cliente = (Person)e.SelectedItem;
             string id = cliente.ID.ToString();
             App.GlCli = int.Parse(id);
@@ -47,7 +49,7 @@ namespace AlmeBex.Views
             // The Documento is rebuilt from App globals, so App.FechaAlb, App.TotalAlb and
             // App.GlDoc must already hold the open document's values, or those fields get
             // overwritten.
-            App.Database.ActualizarDocumentoAsync(new Documento
+            await App.Database.ActualizarDocumentoAsync(new Documento
             {
                 Fecha = App.FechaAlb,
                 IDCliente = int.Parse(id),
@@ -63,6 +65,8 @@ namespace AlmeBex.Views
 
         private void OnSelection(object sender, SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null)
+                return;
             Person cliente = (Person)e.SelectedItem;
             int id = Convert.ToInt32(cliente.ID.ToString());
             Navigation.PushAsync(new UI_Cliente(

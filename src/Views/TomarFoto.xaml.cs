@@ -37,6 +37,7 @@ namespace AlmeBex.Views
                 var options = new Plugin.Media.Abstractions.StoreCameraMediaOptions()
                 {
                     CompressionQuality = 92,
+                    SaveToAlbum = true,
                     Name = "Art_" + App.GlArt + "Ag_" + App.GlAgente + "_"+  DateTime.Now.ToString("F") + ".jpg",
                 };
 

@@ -51,7 +51,7 @@ namespace AlmeBex.Views
         {
             if (await DisplayAlert("Atencion", "Eliminar LOTE ", "Aceptar ", "Cancelar"))
             {
-                App.Database.EliLotes(new ArtiLotes
+                await App.Database.EliLotes(new ArtiLotes
                 {
                     ID = itemlot
                 });
@@ -65,17 +65,25 @@ namespace AlmeBex.Views
         }
         private async void guardarregistro(object sender, EventArgs e)
         {
-            // double.Parse and int.Parse throw on empty or non-numeric text, and that exception is
-            // not caught here.
-            await App.Database.ActualizarArticuloAsync(new Articulo
+            // double.Parse and int.Parse throw on empty or non-numeric text; the user is told and
+            // the page stays open with nothing saved.
+            try
             {
-                Codigo = codigoEntry.Text,
-                Descripcion = descripcionEntry.Text,
-                P_V_1 = double.Parse(precio1Entry.Text),
-                P_V_2 = double.Parse(precio2Entry.Text),
-                P_V_3 = double.Parse(precio3Entry.Text),
-                TIVA = int.Parse(tivaEntry.Text)
-            });
+                await App.Database.ActualizarArticuloAsync(new Articulo
+                {
+                    Codigo = codigoEntry.Text,
+                    Descripcion = descripcionEntry.Text,
+                    P_V_1 = double.Parse(precio1Entry.Text),
+                    P_V_2 = double.Parse(precio2Entry.Text),
+                    P_V_3 = double.Parse(precio3Entry.Text),
+                    TIVA = int.Parse(tivaEntry.Text)
+                });
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Atencion", "No se ha guardado: " + ex.Message, "ACEPTAR");
+                return;
+            }
             Navigation.PopAsync();
         }
         private async void CrearEan(object sender, EventArgs e)
@@ -122,9 +130,9 @@ namespace AlmeBex.Views
                 // Refresh Again
                 listView2.ItemsSource = await App.Database.GetArtiLotesAsync();
             }
-            catch
+            catch (Exception ex)
             {
-
+                Toast.Create("Lote no guardado", ex.Message);
             }
         }
 

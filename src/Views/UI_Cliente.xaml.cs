@@ -61,27 +61,36 @@ namespace AlmeBex.Views
         async void guardarregistro(object sender, EventArgs e)
         {       
             // Any entry left empty or not numeric makes int.Parse/double.Parse throw before the
-            // update runs, and nothing is saved. Envio is always set to "W" on save.
-            await App.Database.ActualizarPersonAsync(new Person
+            // update runs: nothing is saved, the user is told and the page stays open. Envio is
+            // always set to "W" on save.
+            try
             {
-                ID = identi,
-                Razon_social = razon_socialEntry.Text,
-                Nombre_comercial = nombre_comercialEntry.Text,
-                Domicilio = domicilioEntry.Text,
-                Codigo_postal = int.Parse(codigo_postalEntry.Text),
-                Localidad = localidadEntry.Text,
-                Provincia = provinciaEntry.Text,
-                Telefono = int.Parse(telefonoEntry.Text),
-                Email = emailEntry.Text,
-                Cif = cifEntry.Text,
-                Tipo_iva = int.Parse(tipo_ivaEntry.Text),
-                Tarifa = int.Parse(tarifaEntry.Text),
-                Descuento = double.Parse(descuentoEntry.Text),
-                Codigo = int.Parse(LabelCodigo.Text),
-                Envio = "W",
-                ClieLon = double.Parse(CliLonEntry.Text),
-                ClieLat = double.Parse(CliLatEntry.Text)
-            });
+                await App.Database.ActualizarPersonAsync(new Person
+                {
+                    ID = identi,
+                    Razon_social = razon_socialEntry.Text,
+                    Nombre_comercial = nombre_comercialEntry.Text,
+                    Domicilio = domicilioEntry.Text,
+                    Codigo_postal = int.Parse(codigo_postalEntry.Text),
+                    Localidad = localidadEntry.Text,
+                    Provincia = provinciaEntry.Text,
+                    Telefono = int.Parse(telefonoEntry.Text),
+                    Email = emailEntry.Text,
+                    Cif = cifEntry.Text,
+                    Tipo_iva = int.Parse(tipo_ivaEntry.Text),
+                    Tarifa = int.Parse(tarifaEntry.Text),
+                    Descuento = double.Parse(descuentoEntry.Text),
+                    Codigo = int.Parse(LabelCodigo.Text),
+                    Envio = "W",
+                    ClieLon = double.Parse(CliLonEntry.Text),
+                    ClieLat = double.Parse(CliLatEntry.Text)
+                });
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Atencion", "No se ha guardado: " + ex.Message, "ACEPTAR");
+                return;
+            }
 
             // Not awaited, so the page is popped without waiting for navigation to finish.
             _ = Navigation.PopAsync();

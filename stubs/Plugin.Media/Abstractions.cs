@@ -15,20 +15,25 @@ namespace Plugin.Media.Abstractions
     {
         public int CompressionQuality { get; set; }
         public string Name { get; set; }
+        public bool SaveToAlbum { get; set; }
     }
 
     public class MediaFile : IDisposable
     {
-        public MediaFile(string path)
+        readonly string path;
+
+        public MediaFile(string path, string albumPath)
         {
-            AlbumPath = path;
+            this.path = path;
+            AlbumPath = albumPath;
         }
 
+        /// <summary>The copy in the phone's pictures folder; null unless the options asked to save to the album.</summary>
         public string AlbumPath { get; }
 
         public Stream GetStream()
         {
-            return File.OpenRead(AlbumPath);
+            return File.OpenRead(path);
         }
 
         public void Dispose()
