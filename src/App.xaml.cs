@@ -84,8 +84,8 @@ namespace AlmeBex
 
                 // Downloads from the server run before uploads, so pulled customers and articles
                 // reach the local database before local customers and documents are sent. The
-                // sync writes numbers with the thread's culture, so it runs with point decimals
-                // and the thread gets its own culture back afterwards.
+                // sync runs with point decimals, as Sincronizar's does, and the thread gets its
+                // own culture back afterwards.
                 var cultura = Thread.CurrentThread.CurrentCulture;
                 Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                 Database.AltasClientesdeSql();
