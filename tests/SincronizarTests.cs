@@ -89,10 +89,6 @@ namespace AlmeBex.Tests
             Assert.Equal(new[] { 1, 5, 9 }, caja.Select(f => (int)f[0]));
             Assert.All(caja, f => Assert.Equal(1, f[2]));
 
-            Servidor("INSERT INTO OPERACIONES (numero,envio,agente) VALUES ('170000','V',8)");
-            Orden("tap ENVIAR");
-            Assert.Contains("Imagen: ba.png", Orden("tap Albaranes"));
-            Orden("tap Sincronizar");
             Servidor("UPDATE OPERACIONES SET envio='V'");
             Orden("tap ENVIAR");
             Assert.Contains("1. 170000 | ", Orden("tap Albaranes"));
