@@ -45,7 +45,7 @@ namespace AlmeBex.Views
             shareButton.Clicked += ShareButton_Clicked;
 
             // Not awaited: the constructor returns while the PDF is still being produced.
-            pepe();
+            CrearPdf();
         }
 
         private void BtnSendMail_Click(object sender, EventArgs e)
@@ -93,7 +93,7 @@ namespace AlmeBex.Views
         /// base64-encoded in the Documento row with Envio 'W' and Cierre -1. With no PDF made,
         /// nothing is stored.
         /// </summary>
-        private async void pepe()
+        private async void CrearPdf()
         {
             App.Variable3 = null;
             #region Create PDF using Toolbox
@@ -133,7 +133,7 @@ namespace AlmeBex.Views
                 return;
             var pdf64 = Convert.ToBase64String(File.ReadAllBytes(App.Variable3));
 
-            App.Database.sql("update Documento SET DocFirmado = '" + pdf64 + "',Envio='W', Cierre = " + (-1).ToString() + " where id=" + App.GlDoc.ToString());
+            App.Database.sql("update Documento SET DocFirmado = '" + pdf64 + "',Envio='W', Cierre = -1 where id=" + App.GlDoc.ToString());
            
         }
 
