@@ -41,10 +41,10 @@ namespace AlmeBex
         public static string Variable { get; set; }
         public static string Variable1 { get; set; }
         public static string Variable2 { get; set; }
-        public static string Variable3 { get; set; }
-        public static string Variable4 { get; set; }
+        public static string RutaArchivo { get; set; }
+        public static string EmailCliente { get; set; }
         public static string Variable5 { get; set; }
-        public static string Variable6 { get; set; }
+        public static string EmailEmpresa { get; set; }
         /// <summary>
         /// These statics are shared by all pages for the whole session; any page can overwrite
         /// them.

@@ -1188,7 +1188,7 @@ namespace AlmeBex
 
                 // A char concatenated between strings is appended as a space.
                 App.Variable1 = record.C_Razon_social + ' ' + record.C_N_Comercial;
-                App.Variable6 = record.C_Email;
+                App.EmailEmpresa = record.C_Email;
                 sTextoImp += record.C_Razon_social;
                 sTextoImp += "\r\n" + "___________________________________________________________________________________________________________________" + "</font size>" +
                     "\r\n\r\n" +  record.C_N_Comercial + "\r\n " + record.C_Domicilio + "\r\n " +
@@ -1227,7 +1227,7 @@ namespace AlmeBex
                 // every row carries the same document and customer data.
                 if (sContador == 0)
                 {
-                    App.Variable4 = record.Email;
+                    App.EmailCliente = record.Email;
                     sTextoImp = "<table>" + "\r\n" +
                     "<tr><td width=10%>*</td><td><font size=18>" + record.Razon_social + "</td></tr>\r\n" +
                     "<tr><td width=10%>*</td><td><font size=24>" + record.Domicilio + "</td></tr>\r\n" +

@@ -60,7 +60,7 @@ namespace AlmeBex.Views
         {
             try
             {
-                string attachmentPath = App.Variable3;
+                string attachmentPath = App.RutaArchivo;
 
                 var message = new EmailMessage
                 {
@@ -95,7 +95,7 @@ namespace AlmeBex.Views
         /// </summary>
         private async void CrearPdf()
         {
-            App.Variable3 = null;
+            App.RutaArchivo = null;
             #region Create PDF using Toolbox
             if (Forms9Patch.ToPdfService.IsAvailable)
             {
@@ -110,7 +110,7 @@ namespace AlmeBex.Views
                     }
                     else
                     {
-                        App.Variable3 = result.Result;
+                        App.RutaArchivo = result.Result;
                     }
                 }
             }
@@ -129,9 +129,9 @@ namespace AlmeBex.Views
                 File.Delete(filePath);
 
 
-            if (App.Variable3 == null)
+            if (App.RutaArchivo == null)
                 return;
-            var pdf64 = Convert.ToBase64String(File.ReadAllBytes(App.Variable3));
+            var pdf64 = Convert.ToBase64String(File.ReadAllBytes(App.RutaArchivo));
 
             App.Database.sql("update Documento SET DocFirmado = '" + pdf64 + "',Envio='W', Cierre = -1 where id=" + App.GlDoc.ToString());
            
@@ -140,8 +140,8 @@ namespace AlmeBex.Views
         private async void ShareButton_Clicked(object sender, EventArgs e)
         {
             // Both addresses come from App globals and receive the same message.
-            var recipientsemail = new List<string> { App.Variable4, App.Variable6 };
-            var archiadj = new List<string> { App.Variable3 };
+            var recipientsemail = new List<string> { App.EmailCliente, App.EmailEmpresa };
+            var archiadj = new List<string> { App.RutaArchivo };
             await SendEmail("Albaran emitido por : " + App.Variable1, "Estimado/a Clinete/a. " + App.GlCliente + " Adjunto enviamos albaran " + App.GlDoc.ToString() + " del " + App.FechaAlb.ToString(), recipientsemail, archiadj);
         }
     }

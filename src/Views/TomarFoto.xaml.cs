@@ -47,7 +47,7 @@ namespace AlmeBex.Views
                 var foto =   await CrossMedia.Current.TakePhotoAsync(options);
 
 
-                App.Variable3 = foto.AlbumPath;
+                App.RutaArchivo = foto.AlbumPath;
                 // The stream factory disposes the photo after opening it, so it serves a single
                 // read.
                 MiImagen.Source = ImageSource.FromStream(() => {
@@ -60,11 +60,11 @@ namespace AlmeBex.Views
 
 
                 // The file is read again from AlbumPath and stored as Base64 text.
-                var bytesql = Convert.ToBase64String(File.ReadAllBytes(App.Variable3));      
+                var bytesql = Convert.ToBase64String(File.ReadAllBytes(App.RutaArchivo));      
 
                 // The Base64 text holds no single quotes, so only the code and path go through
                 // Escapar.
-                App.Database.sql("insert into FotoArticulos (imagensql,codigo,imgruta) values ('" + bytesql + "','" + Escapar(App.GlArt) + "','"+ Escapar(App.Variable3) + "');");
+                App.Database.sql("insert into FotoArticulos (imagensql,codigo,imgruta) values ('" + bytesql + "','" + Escapar(App.GlArt) + "','"+ Escapar(App.RutaArchivo) + "');");
 
 
                 Navigation.PopAsync();
