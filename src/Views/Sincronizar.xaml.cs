@@ -27,7 +27,7 @@ namespace AlmeBex.Views
                 await DisplayAlert("Configuracion", "Agente no indicado ", "ACEPTAR");
             }
         }
-        void SinCli1(System.Object sender, System.EventArgs e)
+        void Recibir(System.Object sender, System.EventArgs e)
         {
 
 
@@ -60,7 +60,7 @@ namespace AlmeBex.Views
         }
 
 
-        void SinCli3(System.Object sender, System.EventArgs e)
+        void Enviar(System.Object sender, System.EventArgs e)
         {
 
             var ci = new CultureInfo("es-ES");
@@ -88,10 +88,10 @@ namespace AlmeBex.Views
         }
 
 
-        void SinCli5(System.Object sender, System.EventArgs e)
+        void RecibirEnviar(System.Object sender, System.EventArgs e)
         {
-            SinCli1(sender, e);
-            SinCli3(sender, e);
+            Recibir(sender, e);
+            Enviar(sender, e);
         }
     }
 }
