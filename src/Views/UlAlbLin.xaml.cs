@@ -12,7 +12,7 @@ namespace AlmeBex.Views
         public int ide;
         public double impuestos;
                
-        public UlAlbLin(int identi, String co, String de, double cant, double dto, double precio , double iiiva, double rrrec)
+        public UlAlbLin(int identi, String co, String de, double cant, double dto, double precio , double iva, double rec)
         {
             InitializeComponent();         
             codigoEntry.Text = co;
@@ -22,18 +22,18 @@ namespace AlmeBex.Views
             precio1Entry.Text = Convert.ToString(precio);
             ide = identi;
             // Taxes are held as one amount and subtracted together with the line total on delete.
-            impuestos = iiiva + rrrec;
+            impuestos = iva + rec;
            
             // Total is recomputed from the entry texts, so quantity, price and discount round-trip
             // through culture-formatted strings before parsing.
-            double subtotall = Double.Parse(cantidadEntry.Text) * Double.Parse(precio1Entry.Text);
+            double subtotal = Double.Parse(cantidadEntry.Text) * Double.Parse(precio1Entry.Text);
             // Discount is a percentage: 3 units at 10.00 with 15 discount gives 30 - 4.5 = 25.5.
-            double totall = subtotall - ((subtotall * Double.Parse(Dtoentry.Text)) / 100);
-            Total.Text = Convert.ToString(totall);
+            double total = subtotal - ((subtotal * Double.Parse(Dtoentry.Text)) / 100);
+            Total.Text = Convert.ToString(total);
            
         }
                
-        async void Elimiartidoc(object sender, EventArgs e)
+        async void Eliminartidoc(object sender, EventArgs e)
         {
             if (await DisplayAlert("Atencion", "Eliminar linea albaran " + Convert.ToString(ide), "Aceptar ", "Cancelar"))
             { 
