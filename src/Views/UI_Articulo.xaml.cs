@@ -27,10 +27,10 @@ namespace AlmeBex.Views
             {
                 return;
             }
-            var selcliente = (ArtiLotes)e.SelectedItem;
+            var sellote = (ArtiLotes)e.SelectedItem;
             // Remembers the chosen batch ID, then asks at once whether to delete it.
-            itemlot = selcliente.ID;
-            crear();
+            itemlot = sellote.ID;
+            eliminarlote();
         }
         /// <summary>
         /// The incoming code is kept in identi so a delete still targets the original article if
@@ -47,7 +47,7 @@ namespace AlmeBex.Views
             precio3Entry.Text = Convert.ToString(p3);
             tivaEntry.Text = Convert.ToString(tivas);
         }
-        private async void crear()
+        private async void eliminarlote()
         {
             if (await DisplayAlert("Atencion", "Eliminar LOTE ", "Aceptar ", "Cancelar"))
             {
