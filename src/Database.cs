@@ -79,7 +79,7 @@ namespace AlmeBex
                        Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "almebex7.db3"));
             connection1.Execute(sqli);
         }
-        public double SumCajaAlbaranesAsync(int pep)
+        public double SumCajaAlbaranes(int pep)
         {
           
                 SQLiteConnection connection1 = new SQLiteConnection(Path.Combine(
@@ -967,7 +967,7 @@ namespace AlmeBex
             catch (Exception ex) { App.GlCliente = ex.Message; }
         }
 
-        public void CoboDocEscritorio(string doc , double imp)
+        public void CobroDocEscritorio(string doc , double imp)
 
         {
             // Para actualizar el importe cobrado de tablas que se hayan traido del escritorio

@@ -20,7 +20,7 @@ namespace AlmeBex.Views
         }
         protected override async void OnAppearing()
         {
-            Ventas.Text = Convert.ToString(App.Database.SumCajaAlbaranesAsync(0));
+            Ventas.Text = Convert.ToString(App.Database.SumCajaAlbaranes(0));
             FecCie.Text= App.Database.sqlCajaUltCierre("SELECT Caja.Concepto from Caja where Tipo=9 ;");
             Contado.Text = Convert.ToString(App.Database.sqlCajaDouble("SELECT ROUND(SUM(Caja.importe),2) as Importe from Caja where Tipo=1 and Cierre=0"));
             Reposicion.Text = Convert.ToString(App.Database.sqlCajaDouble("SELECT ROUND(SUM(Caja.importe),2) as Importe from Caja where Tipo=3 and Cierre=0"));

@@ -43,7 +43,7 @@ namespace AlmeBex.Views
                    FacturaEsc = LabNumero.Text
                });
                 // The amount is passed multiplied by 100, so 12.5 entered becomes 1250.
-                App.Database.CoboDocEscritorio(LabNumero.Text, (double.Parse(Cobrar.Text)*100));
+                App.Database.CobroDocEscritorio(LabNumero.Text, (double.Parse(Cobrar.Text)*100));
                 Navigation.PopAsync();
             }
             catch (Exception ex)
