@@ -29,25 +29,25 @@ namespace AlmeBex.Views
             // instead of closing the page.
             try
             {
-                ConfiguradionDatos TipoCde = await App.Database.GetItemAsync(1);
-                Crazon_socialEntry.Text = TipoCde.C_Razon_social;
-                nombre_comercialEntry.Text = TipoCde.C_N_Comercial;
-                domicilioEntry.Text = TipoCde.C_Domicilio;
-                localidadEntry.Text = TipoCde.C_Localidad;
-                provinciaEntry.Text = TipoCde.C_Provincia;
-                cifEntry.Text = TipoCde.C_Cif;
-                codigo_postalEntry.Text = Convert.ToString(TipoCde.C_CP);
-                telefonoEntry.Text = TipoCde.C_Telefono;
-                AgenteEntry.Text = Convert.ToString(TipoCde.C_Agente);
-                EmpleadoEntry.Text = Convert.ToString(TipoCde.C_Empleado);
-                ServidorEntry.Text = TipoCde.c_servidor;
-                UsuarioEntry.Text = TipoCde.c_Usuario;
-                paswordEntry.Text = TipoCde.C_Clave;
+                ConfiguradionDatos config = await App.Database.GetItemAsync(1);
+                Crazon_socialEntry.Text = config.C_Razon_social;
+                nombre_comercialEntry.Text = config.C_N_Comercial;
+                domicilioEntry.Text = config.C_Domicilio;
+                localidadEntry.Text = config.C_Localidad;
+                provinciaEntry.Text = config.C_Provincia;
+                cifEntry.Text = config.C_Cif;
+                codigo_postalEntry.Text = Convert.ToString(config.C_CP);
+                telefonoEntry.Text = config.C_Telefono;
+                AgenteEntry.Text = Convert.ToString(config.C_Agente);
+                EmpleadoEntry.Text = Convert.ToString(config.C_Empleado);
+                ServidorEntry.Text = config.c_servidor;
+                UsuarioEntry.Text = config.c_Usuario;
+                paswordEntry.Text = config.C_Clave;
 
-                App.GlAgente = TipoCde.C_Agente;
-                TpvAutomatico.IsToggled = TipoCde.TpvAuto;
-                App.AuTp = TipoCde.TpvAuto;
-                emailEntry.Text = TipoCde.C_Email;
+                App.GlAgente = config.C_Agente;
+                TpvAutomatico.IsToggled = config.TpvAuto;
+                App.AuTp = config.TpvAuto;
+                emailEntry.Text = config.C_Email;
 
 
             }
@@ -70,21 +70,21 @@ namespace AlmeBex.Views
                     // that name.
                     App.CadConexion = "Server=" + ServidorEntry.Text + ";Database=" + UsuarioEntry.Text + ";Uid=" + UsuarioEntry.Text + ";Pwd=" + paswordEntry.Text;
                     App.Database.AltasConfiguracionSql();
-                    ConfiguradionDatos TipoCde = await App.Database.GetItemAsync(1);
-                    Crazon_socialEntry.Text = TipoCde.C_Razon_social;
-                    nombre_comercialEntry.Text = TipoCde.C_N_Comercial;
-                    domicilioEntry.Text = TipoCde.C_Domicilio;
-                    localidadEntry.Text = TipoCde.C_Localidad;
-                    provinciaEntry.Text = TipoCde.C_Provincia;
-                    cifEntry.Text = TipoCde.C_Cif;
-                    codigo_postalEntry.Text = Convert.ToString(TipoCde.C_CP);
-                    telefonoEntry.Text = TipoCde.C_Telefono;
-                    AgenteEntry.Text = Convert.ToString(TipoCde.C_Agente);
-                    EmpleadoEntry.Text = Convert.ToString(TipoCde.C_Empleado);
-                    App.GlAgente = TipoCde.C_Agente;
-                    TpvAutomatico.IsToggled = TipoCde.TpvAuto;
-                    App.AuTp = TipoCde.TpvAuto;
-                    emailEntry.Text = TipoCde.C_Email;
+                    ConfiguradionDatos config = await App.Database.GetItemAsync(1);
+                    Crazon_socialEntry.Text = config.C_Razon_social;
+                    nombre_comercialEntry.Text = config.C_N_Comercial;
+                    domicilioEntry.Text = config.C_Domicilio;
+                    localidadEntry.Text = config.C_Localidad;
+                    provinciaEntry.Text = config.C_Provincia;
+                    cifEntry.Text = config.C_Cif;
+                    codigo_postalEntry.Text = Convert.ToString(config.C_CP);
+                    telefonoEntry.Text = config.C_Telefono;
+                    AgenteEntry.Text = Convert.ToString(config.C_Agente);
+                    EmpleadoEntry.Text = Convert.ToString(config.C_Empleado);
+                    App.GlAgente = config.C_Agente;
+                    TpvAutomatico.IsToggled = config.TpvAuto;
+                    App.AuTp = config.TpvAuto;
+                    emailEntry.Text = config.C_Email;
                 }
 
                 // Always overwrites row ID 1. Int32.Parse throws on empty or non-numeric postcode,
