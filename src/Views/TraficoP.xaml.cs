@@ -19,8 +19,8 @@ namespace AlmeBex.Views
         }
         private async void MostrarFecha(object sender, EventArgs e)
         {
-            // pepe is this page's x:Name.
-            pepe.Title = "asdfasdf";
+            // paginaTrafico is this page's x:Name.
+            paginaTrafico.Title = "asdfasdf";
 
         }
 
