@@ -99,8 +99,7 @@ namespace AlmeBex.Views
 
         }
 
-        async
-        void AddItem_Clicked(object sender, EventArgs e)
+        async void AbrirCaja(object sender, EventArgs e)
         {
             await Navigation.PushModalAsync(new NavigationPage(new Caja()));
             
