@@ -468,7 +468,7 @@ namespace AlmeBex
                                     IVA = reader.GetDouble(1),
                                     REC = reader.GetDouble(2)
                                 }
-                                    ); ;
+                                    );
 
                             }
                         }
@@ -571,8 +571,6 @@ namespace AlmeBex
                     }
                 
                     conn.Close();
-
-                    conn.Close();
                     // The server rows are deleted only after the read loop has finished. If
                     // anything throws earlier, they stay marked 'A' and are imported again on the
                     // next sync. The local writes are not awaited, so the delete can run before
@@ -644,8 +642,6 @@ namespace AlmeBex
                         }
                     }
                     conn.Close();
-
-                    conn.Close();
                     // Like the customer import, this delete runs only after every row was read, so
                     // an exception leaves the server rows to be fetched again next time.
                     sql = "DELETE FROM ARTICULO WHERE ARTICULO.ENVIO='A' AND ARTICULO.AGENTE=" + App.GlAgente.ToString() + ";";
@@ -703,8 +699,6 @@ namespace AlmeBex
                         }
                     }
                     conn.Close();
-  
-                    conn.Close();
                 }
             }
             catch (Exception ex) { App.GlCliente = ex.Message; }
@@ -750,8 +744,6 @@ namespace AlmeBex
                             }
                         }
                     }
-                    conn.Close();
-
                     conn.Close();
                     // The server EAN rows for this agent are removed only once the whole read loop
                     // has completed.
@@ -1040,7 +1032,7 @@ namespace AlmeBex
                     MySqlCommand cmd = new MySqlCommand("INSERT INTO OPERACIONES (NUMERO,FECHA,CODIGO,BINARIO,ENVIO,AGENTE) " +
                         "VALUES ('" + Convert.ToString(record.ID) + "','" + record.Fecha.ToString("yyyy-MM-dd") + "'," +
                         record.IDCliente.ToString() + ",@binario,'W'," + App.GlAgente.ToString() + ")", conn);
-                    cmd.Parameters.AddWithValue("@binario", Convert.ToString(record.DocFirmado) ?? "");
+                    cmd.Parameters.AddWithValue("@binario", record.DocFirmado ?? "");
                     cmd.ExecuteNonQuery();
                 }
 
@@ -1055,8 +1047,8 @@ namespace AlmeBex
                     MySqlCommand cmd = new MySqlCommand("INSERT INTO MOVIMIENTOS (NUMERO,CODIGOART,DTO,PRECIO,CANTIDAD,DESCRIPCION) " +
                         "VALUES ('" + Convert.ToString(record.ID) + "',@codigoart"
                         + ",@dto,@precio,@cantidad,@descripcion)", conn);
-                    cmd.Parameters.AddWithValue("@codigoart", Convert.ToString(record.IDArticulo) ?? "");
-                    cmd.Parameters.AddWithValue("@descripcion", Convert.ToString(record.Descripcion) ?? "");
+                    cmd.Parameters.AddWithValue("@codigoart", record.IDArticulo ?? "");
+                    cmd.Parameters.AddWithValue("@descripcion", record.Descripcion ?? "");
                     cmd.Parameters.AddWithValue("@dto", record.Descuento);
                     cmd.Parameters.AddWithValue("@precio", record.Precio);
                     cmd.Parameters.AddWithValue("@cantidad", record.Cantidad);
