@@ -70,12 +70,11 @@ namespace AlmeBex.Views
                 return;
 
             App.GlCli = objdoc.IDCliente;
-            App.GlDoc =Convert.ToInt32( objdoc.ID.ToString());
+            App.GlDoc = objdoc.ID;
             App.GlCliente = objdoc.Razon_social;
             App.FechaAlb = objdoc.Fecha;
             App.TotalAlb = objdoc.Total;
             App.PagadoAlb = objdoc.Pagado;
-            App.GlCli = objdoc.IDCliente;
             App.Variable5 = Convert.ToString(objdoc.Cierre);
             Navigation.PushAsync(new AltaDocumento());
 

@@ -188,10 +188,6 @@ namespace AlmeBex.Views
 
         public static string Mid(string s, int a, int b)
         {
-            string test = App.Variable;
-
-            string redu = test.Substring(2, 5);
-
             return s.Substring(a - 1, b);
 
 
@@ -226,7 +222,7 @@ namespace AlmeBex.Views
 
             await App.Database.InslindocAsync(new LineasDoc
             {
-                IDArticulo = System.Convert.ToString(App.GlArt),
+                IDArticulo = App.GlArt,
                 IDDocumento = App.GlDoc,
                 Cantidad = double.Parse(cantidadEntry.Text),
                 Precio = double.Parse(precio1Entry.Text),
@@ -250,7 +246,7 @@ namespace AlmeBex.Views
                 descripcionEntry.Text = "";
                 precio1Entry.Text = "";
                 Dtoentry.Text = "";
-                IvaLabel.Text = ""; ;
+                IvaLabel.Text = "";
                 Total.Text = "";
                 codigoEntry.Focus(); 
             }

@@ -33,7 +33,6 @@ namespace AlmeBex.Views
                 CobroAlbaran.Text = "Cobro";
                 FirmarDoc.IsEnabled = false;
             }
-            int cl = App.GlCli;
             listView.ItemsSource = await App.Database.DocAsync();
         }
 
@@ -179,7 +178,7 @@ namespace AlmeBex.Views
                     Importe = Imported,
                     Cierre = 0,
                     Tipo = tipos,
-                    Concepto = action.ToString()
+                    Concepto = action
                 });
                 string SumP = Convert.ToString(App.PagadoAlb);
                 SumP = SumP.Replace(",", ".");

@@ -89,12 +89,12 @@ namespace AlmeBex.Views
             System.Threading.Thread.CurrentThread.CurrentCulture = customCulture;
             if (saldo > 0)
             {
-                App.Database.sql("insert into Caja (Fecha,Tipo,Concepto,Importe,Cierre)  values ('" + System.DateTime.Now.ToString() + "',3,'Regularizacion " + System.DateTime.Now.ToString() + "', " + Convert.ToString(saldo / 1.0) + " , 0)  ;");
+                App.Database.sql("insert into Caja (Fecha,Tipo,Concepto,Importe,Cierre)  values ('" + System.DateTime.Now.ToString() + "',3,'Regularizacion " + System.DateTime.Now.ToString() + "', " + Convert.ToString(saldo) + " , 0)  ;");
 
             }
             else
             {
-                App.Database.sql("insert into Caja (Fecha,Tipo,Concepto,Importe,Cierre)  values ('" + System.DateTime.Now.ToString() + "',5,'Regularizacion " + System.DateTime.Now.ToString() + "', " + Convert.ToString(saldo / 1.0 * -1.0) + " , 0)  ;");
+                App.Database.sql("insert into Caja (Fecha,Tipo,Concepto,Importe,Cierre)  values ('" + System.DateTime.Now.ToString() + "',5,'Regularizacion " + System.DateTime.Now.ToString() + "', " + Convert.ToString(-saldo) + " , 0)  ;");
             }
             App.Database.sql("insert into Caja (Fecha,Tipo,Concepto,Importe,Cierre)  values ('" + System.DateTime.Now.ToString() + "',9,'cierre caja " + System.DateTime.Now.ToString() + "', 0 , 0)  ;");
             string cierre = Convert.ToString(App.Database.sqlCajaDouble("select max(Caja.Cierre+1) as Importe from Caja;"));

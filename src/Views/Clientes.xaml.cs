@@ -41,7 +41,6 @@ namespace AlmeBex.Views
             if (e.SelectedItem == null)
                 return;
             var cliente = (Person)e.SelectedItem;
-            var id = Convert.ToInt32(cliente.ID.ToString());
             try
             {
                 Navigation.PushAsync(new UI_Cliente(
@@ -56,7 +55,7 @@ namespace AlmeBex.Views
                                                     cliente.Cif,
                                                     cliente.Tipo_iva,
                                                     cliente.Tarifa,
-                                                    id,
+                                                    cliente.ID,
                                                     cliente.Codigo,
                                                     cliente.Descuento,
                                                     App.GlAgente

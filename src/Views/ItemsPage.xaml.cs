@@ -43,14 +43,10 @@ namespace AlmeBex.Views
 
             var item = (Person)e.SelectedItem;
 
-            // The customer ID is parsed from its string form into the global customer key.
-            App.GlCli = int.Parse(item.ID.ToString());
+            App.GlCli = item.ID;
 
             App.GlCliente = item.Razon_social + item.Localidad;
             App.TotalAlb = 0; App.PagadoAlb = 0;
-
-            // Uses the document number computed in OnAppearing.
-            int Do = App.GlDoc;
 
 
             // The save is not awaited, so the new document page may open before the record is
@@ -58,7 +54,8 @@ namespace AlmeBex.Views
             App.Database.SaveDocumentoAsync(new Documento
             {
 
-                ID = Do,
+                // Uses the document number computed in OnAppearing.
+                ID = App.GlDoc,
                 Fecha = App.FechaAlb,
                 Cierre = 0
 

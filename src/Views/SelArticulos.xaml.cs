@@ -45,7 +45,7 @@ namespace AlmeBex.Views
             if (e.SelectedItem == null)
                 return;
             var selected = (ArticuloC)e.SelectedItem;
-            App.GlArt = selected.Codigo.ToString();
+            App.GlArt = selected.Codigo;
             App.GlArticulo = selected.Codigo + selected.Descripcion;
             // The pop and push are not awaited, so the entry page replaces this one on the stack
             // rather than stacking above it.

@@ -42,19 +42,17 @@ namespace AlmeBex.Views
             if (e.SelectedItem == null)
                 return;
             Person cliente = (Person)e.SelectedItem;
-            string id = cliente.ID.ToString();
-            App.GlCli = int.Parse(id);
+            App.GlCli = cliente.ID;
             App.GlCliente = cliente.Razon_social + cliente.Localidad;
-            int documento = App.GlDoc;
             // The Documento is rebuilt from App globals, so App.FechaAlb, App.TotalAlb and
             // App.GlDoc must already hold the open document's values, or those fields get
             // overwritten.
             await App.Database.ActualizarDocumentoAsync(new Documento
             {
                 Fecha = App.FechaAlb,
-                IDCliente = int.Parse(id),
+                IDCliente = cliente.ID,
                 Total = App.TotalAlb,
-                ID = documento,
+                ID = App.GlDoc,
                 Cierre = 0
             });
             // Popping first keeps this picker off the back stack, so going back from AltaDocumento
@@ -68,7 +66,6 @@ namespace AlmeBex.Views
             if (e.SelectedItem == null)
                 return;
             Person cliente = (Person)e.SelectedItem;
-            int id = Convert.ToInt32(cliente.ID.ToString());
             Navigation.PushAsync(new UI_Cliente(
                 cliente.Razon_social,
                 cliente.Nombre_comercial,
@@ -81,7 +78,7 @@ namespace AlmeBex.Views
                 cliente.Cif,
                 cliente.Tipo_iva,
                 cliente.Tarifa,
-                id,
+                cliente.ID,
                 cliente.Codigo,
                 cliente.Descuento,
                 App.GlAgente));

@@ -44,10 +44,10 @@ namespace AlmeBex.Views
             // Customers are loaded before articles; the status label shows GlCliente after each
             // step.
             App.Database.AltasClientesdeSql();
-            estado.Text = Convert.ToString(App.GlCliente);
+            estado.Text = App.GlCliente;
 
             App.Database.AltasArticulosdeSql();
-            estado.Text = Convert.ToString(App.GlCliente);
+            estado.Text = App.GlCliente;
 
             // Restores ',' decimals and '.' grouping. If a sync call throws, this line is skipped
             // and the point format stays on the thread.
@@ -75,7 +75,7 @@ namespace AlmeBex.Views
             App.Database.AltaClienteAsql();
             App.Database.AltaDocumentoAsql();
             App.Database.AltaCajaAsql();
-            estado.Text = Convert.ToString(App.GlCliente);
+            estado.Text = App.GlCliente;
             var cib = new CultureInfo("es-ES");
             cib.NumberFormat.CurrencyDecimalSeparator = ",";
             cib.NumberFormat.NumberDecimalSeparator = ",";

@@ -145,7 +145,7 @@ namespace AlmeBex.Views
         private async void eliminaregistro(object sender, EventArgs e)
         {
             if (await DisplayAlert("Atencion",
-                         "Eliminar articulo " + codigoEntry.Text + "", // Pregunta
+                         "Eliminar articulo " + codigoEntry.Text, // Pregunta
                          "Aceptar ", // Texto boton de confirmacion
                          "Cancelar")) // Texto boton de cancelar
             {
